@@ -201,7 +201,8 @@ public class GameManager : UnitySingletonPersistent<GameManager>
         walking,
         interacting,
         inventoryScreen,
-        indoors
+        indoors,
+        loading
     }
 
     private void OnLevelWasLoaded(int level)

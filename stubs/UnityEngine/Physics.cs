@@ -165,6 +165,7 @@ namespace UnityEngine
         public float drag;
         public bool useGravity = true;
         public bool isKinematic;
+        public bool freezeRotation;
         private Vector3 force;
 
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
@@ -182,6 +183,9 @@ namespace UnityEngine
                 case ForceMode.VelocityChange: velocity += f; break;
             }
         }
+
+        public void AddRelativeForce(Vector3 f) { AddForce(transform.TransformDirection(f), ForceMode.Force); }
+        public void AddRelativeForce(Vector3 f, ForceMode mode) { AddForce(transform.TransformDirection(f), mode); }
 
         internal void Integrate(float dt)
         {
