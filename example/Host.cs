@@ -15,6 +15,7 @@ public static class Host
 
     public static void Boot(int seed, string saveFolder)
     {
+        Engine.Reset();
         UnityEngine.Random.InitState(seed);
         Directory.CreateDirectory(saveFolder);
         Application.persistentDataPath = saveFolder;

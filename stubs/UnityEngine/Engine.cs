@@ -47,6 +47,21 @@ namespace UnityEngine
             LoadPending();
         }
 
+        // host: destroys every object and forgets the scenes and the clock, for a new run in the same process
+        public static void Reset()
+        {
+            foreach (GameObject go in objects.ToArray()) DestroyNow(go);
+            scenes.Clear();
+            coroutines.Clear();
+            doomed.Clear();
+            invokes.Clear();
+            pendingLevel = -1;
+            fixedTime = 0f;
+            Time.time = Time.unscaledTime = Time.timeSinceLevelLoad = 0f;
+            Time.frameCount = 0;
+            Time.timeScale = 1f;
+        }
+
         // host: runs one frame of dt seconds
         public static void RunFrame(float dt)
         {
@@ -54,6 +69,7 @@ namespace UnityEngine
             Time.unscaledTime += dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
+            Time.timeSinceLevelLoad += Time.deltaTime;
             Time.frameCount++;
             Input.BeginFrame();
             InControl.InputManager.UpdateFrame();
