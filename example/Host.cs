@@ -75,8 +75,9 @@ public static class Host
                 Engine.RunFrame(Step);
                 break;
             case "click":
-                Button b = Find<Button>(w[1]);
-                if (b == null || !b.interactable) output.WriteLine("no active button " + w[1]);
+                string name = string.Join(" ", w.Skip(1));
+                Button b = Find<Button>(name);
+                if (b == null || !b.interactable) output.WriteLine("no active button " + name);
                 else b.onClick.Invoke();
                 Engine.RunFrame(Step);
                 break;
@@ -127,10 +128,10 @@ public static class Host
         sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "credits {0:F1}, luck {1:F1}, food {2}/{3:F1}, sick {4}, charges {5}",
             g.municipalCredits, g.luck, g.hasEatenToday, g.minDailyFood, g.sick, g.incineratorCharges));
         if (g.player != null) sb.AppendLine("player " + g.player.position + (g.firstPerson ? " first person" : ""));
-        if (g.itemName != null && g.curState == GameManager.GameState.interacting) sb.AppendLine("item: " + g.itemName.text + " - " + g.itemText.text);
+        if (g.itemName != null && g.curState == GameManager.GameState.interacting && g.closestItem != null && g.closestItem.tag == "item") sb.AppendLine("item: " + g.itemName.text + " - " + g.itemText.text);
         sb.AppendLine("inventory: " + Names(g.invItems));
         sb.AppendLine("chest: " + Names(g.chestItems));
-        if (g.dialText != null && g.dialText.gameObject.activeInHierarchy && g.dialText.text != "")
+        if (g.dialText != null && g.curState == GameManager.GameState.interacting && !g.paused && g.dialText.text != "")
         {
             sb.AppendLine("dialogue: " + g.dialName.text + ": " + g.dialText.text);
             foreach (Button b in new[] { g.dialButton1, g.dialButton2, g.dialButton3 })
@@ -141,7 +142,7 @@ public static class Host
         }
         foreach (RectTransform screen in g.wareScreens)
         {
-            if (screen.gameObject.activeInHierarchy) sb.AppendLine("ware: " + Texts(screen));
+            if (screen.gameObject.activeInHierarchy && g.buyItemUI.curDS != null && g.buyItemUI.curDS.wareDisplay && !g.buyItemUI.curDS.trader) sb.AppendLine("ware: " + Texts(screen));
         }
         PauseMenuUI pause = UnityEngine.Object.FindObjectOfType<PauseMenuUI>();
         if (pause != null && g.paused) sb.AppendLine("pause menu: " + pause.toDoListText.text.Replace("\n", " / "));

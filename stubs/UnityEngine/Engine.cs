@@ -44,7 +44,7 @@ namespace UnityEngine
         public static void Start()
         {
             pendingLevel = 0;
-            LoadPending();
+            LoadPending(false);
         }
 
         // host: destroys every object and forgets the scenes and the clock, for a new run in the same process
@@ -244,7 +244,8 @@ namespace UnityEngine
             pendingLevel = index;
         }
 
-        private static void LoadPending()
+        // the first scene gets no OnLevelWasLoaded, as in the player
+        private static void LoadPending(bool notify = true)
         {
             if (pendingLevel < 0) return;
             int level = pendingLevel;
@@ -265,6 +266,7 @@ namespace UnityEngine
             {
                 foreach (Component c in go.components.ToArray()) Refresh(c as MonoBehaviour);
             }
+            if (!notify) return;
             foreach (MonoBehaviour b in Live())
             {
                 Call(b, "OnLevelWasLoaded", level);

@@ -1,0 +1,141 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+// world01, the city: the shared rig at the city spawn, the city's own references, zones, doors,
+// people, shops and a few items within reach of the spawn point.
+public static partial class Scenes
+{
+    public static readonly Vector3 CitySpawn = new Vector3(10f, 0f, 10f);
+
+    static void City()
+    {
+        ReferenceManager r = Rig(CitySpawn);
+        Transform world = r.rotateWithPlayer = Obj("world", null).transform;
+        r.musicMan = Obj("musicManager", null, typeof(MusicManager)).GetComponent<MusicManager>();
+        r.musicMan.luckAudio = Obj("luckAudio", r.musicMan.transform, typeof(PlayAudioRandomly)).GetComponent<PlayAudioRandomly>();
+        r.musicMan.luckAudio.sounds = Sounds(r.musicMan.luckAudio.transform, 2);
+        r.musicMan.curseAudio = Obj("curseAudio", r.musicMan.transform, typeof(PlayAudioRandomly)).GetComponent<PlayAudioRandomly>();
+        r.musicMan.curseAudio.sounds = Sounds(r.musicMan.curseAudio.transform, 2);
+        r.moonLight = Obj("moon", null, typeof(Light)).GetComponent<Light>();
+        r.moonLight.color = new Color(0.7f, 0.75f, 0.9f);
+        r.clearObjects = Obj("clearObjects", world).transform;
+        r.stormObjects = Obj("stormObjects", world).transform;
+        r.clearGround = Obj("clearGround", world, typeof(MeshRenderer)).transform;
+        r.stormGround = Obj("stormGround", world, typeof(MeshRenderer)).transform;
+        r.clearBridge0 = Box("bridge0", "Walkway", new Vector3(-20f, 0.5f, 20f), new Vector3(4f, 0.2f, 16f), world).transform;
+        r.clearBridge1 = Box("bridge1", "Walkway", new Vector3(20f, 0.5f, -20f), new Vector3(16f, 0.2f, 4f), world).transform;
+        Obj("deck", r.clearBridge0, typeof(MeshRenderer));
+        Obj("deck", r.clearBridge1, typeof(MeshRenderer));
+        r.pathMan = Obj("A*", null, typeof(AstarPath)).GetComponent<AstarPath>();
+        r.zigDoor = Obj("zigDoor", world, new Vector3(-45f, 12f, -45f)).transform;
+        r.zigDoorSound = r.zigDoor.gameObject.AddComponent<AudioSource>();
+
+        // zones: districts ("<number><name>"), a walk-in door to the sewer, luck, a gate, the maze
+        Zone("2Pink Market", "districtZone", CitySpawn, new Vector3(30f, 6f, 30f));
+        Zone("0Old Quarter", "districtZone", new Vector3(-30f, 0f, -30f), new Vector3(40f, 6f, 40f));
+        Zone("sewerDungeon", "homeZone", new Vector3(30f, 0f, -35f), new Vector3(2f, 2f, 2f)).AddComponent<DoorZone>().spawnConnect = 1;
+        Zone("goddess shrine", "luckIncrease", new Vector3(-10f, 0f, 30f), new Vector3(4f, 4f, 4f));
+        Zone("3", "gateZone", new Vector3(0f, 0f, -20f), new Vector3(6f, 4f, 2f));
+        Zone("maze", "mazeZone", new Vector3(-40f, 0f, 40f), new Vector3(10f, 4f, 10f));
+
+        // the way home: a door that asks before it changes the scene
+        Transform doors = Obj("doors", world).transform;
+        NPCdialogue home = Talker("Door", doors, CitySpawn + new Vector3(6f, 0.5f, 0f), 1, "doors");
+        home.tag = "homeZone";
+        DoorZone dz = home.gameObject.AddComponent<DoorZone>();
+        dz.n = home;
+        dz.levelName = "world02";
+        dz.spawnConnect = 1;
+
+        // people: rumor talkers, shopkeepers (a junk shop, and a fish stall selling food), traders
+        Transform npcs = r.NPCman.transform;
+        DynamicRumors rumors = Obj("DynamicRumors", npcs, typeof(DynamicRumors)).GetComponent<DynamicRumors>();
+        rumors.convLists = new List<RumorCategory> { Rumors("rumors", "rumors01"), Rumors("rumors02", "rumors03") };
+        for (int i = 0; i < 4; i++)
+        {
+            // each has a voice for talking, and a body on the NPC layer that barks when pressed
+            NPCdialogue citizen = Talker("Citizen " + i, rumors.transform, new Vector3(-8f + 4f * i, 0.5f, 2f), 1, "rumors");
+            citizen.gameObject.AddComponent<PlayAudioRandomly>().sounds = Sounds(citizen.transform, 2);
+            GameObject body = Obj("body", citizen.transform, typeof(SphereCollider), typeof(PlayAudioRandomly));
+            body.layer = LayerMask.NameToLayer("NPC");
+            body.tag = "NPC";
+            body.GetComponent<PlayAudioRandomly>().sounds = Sounds(body.transform, 2);
+        }
+        DynamicShopkeepers shops = Obj("DynamicShopkeepers", npcs, typeof(DynamicShopkeepers)).GetComponent<DynamicShopkeepers>();
+        shops.waresLists = Wares();
+        Talker("Merchant Orla", shops.transform, new Vector3(16f, 0.5f, 6f), 2).GetComponentInChildren<DialogueScript>().shop = true;
+        DialogueScript fish = Talker("Fishmonger", Obj("Fish Stall", shops.transform).transform, new Vector3(16f, 0.5f, 14f), 1).GetComponentInChildren<DialogueScript>();
+        fish.shop = true;
+        fish.autoShopNum = 15;
+        Trader("Swatch Trader", npcs, new Vector3(4f, 0.5f, 16f), "merchantGeneric00", "item_spellswatch356", "item_spellswatch361", "item_spellswatch366", "item_blueGem");
+        Trader("Shifty Sallamot", npcs, new Vector3(-14f, 0.5f, -6f), "shiftySallamot", "item_goldCoin", "item_crystalFish", "item_silverShell").gameObject.AddComponent<ShiftySallamot>();
+        Trader("Dirt Girl", npcs, new Vector3(-4f, 0.5f, -12f), "dirtGirl", "item_pebble", "item_brokenBottle").gameObject.AddComponent<DirtGirl>();
+
+        // a lotto shrine with its prize on show and its sign
+        NPCdialogue shrine = Talker("Lotto Shrine", npcs, new Vector3(-10f, 0.5f, 26f), 1, "shrine");
+        LottoShrine lotto = shrine.gameObject.AddComponent<LottoShrine>();
+        lotto.n = shrine;
+        lotto.c = shrine.GetComponentInChildren<DialogueScript>();
+        lotto.c.shop = true;
+        lotto.c.wares.Add("item_0");
+        Label("signText", Obj("LottoSign", shrine.transform, typeof(MeshRenderer)).transform, "LOTTO");
+        Stall stall = Obj("Bun Stall", world, new Vector3(22f, 0.3f, 2f), typeof(SpriteRenderer), typeof(Stall)).GetComponent<Stall>();
+        stall.wares = "item_saltBun";
+        stall.curCost = 5f;
+
+        // the guards who come for a gem hoard
+        LootScript loot = Obj("gemVault", world, new Vector3(-30f, 0f, 10f), typeof(SphereCollider), typeof(LootScript)).GetComponent<LootScript>();
+        loot.GetComponent<SphereCollider>().radius = 4f;
+        loot.lootObjects = Obj("lootObjects", loot.transform).transform;
+        loot.lootObjects.gameObject.SetActive(false);
+        loot.lootGuard = Talker("Loot Guard", loot.lootObjects, new Vector3(-28f, 0.5f, 10f), 1, "lootGuard").transform;
+
+        // wild trash lands around the path nodes; three items lie by the spawn point
+        foreach (Vector3 v in new[] { new Vector3(-25f, 0f, -25f), new Vector3(25f, 0f, -25f), new Vector3(-25f, 0f, 25f), new Vector3(30f, 0f, 30f) })
+        {
+            Obj("pathNode", world, v, typeof(PathNodeScript));
+        }
+        Item(12, CitySpawn + new Vector3(-0.4f, 0f, -2.6f));
+        Item(19, CitySpawn + new Vector3(1.5f, 0f, 1f));
+        Item(31, CitySpawn + new Vector3(-1.8f, 0f, 1.2f));
+    }
+
+    static RumorCategory Rumors(params string[] convs)
+    {
+        RumorCategory c = new RumorCategory();
+        c.cRumors.AddRange(convs);
+        return c;
+    }
+
+    static NPCdialogue Trader(string name, Transform parent, Vector3 position, string conv, params string[] wares)
+    {
+        NPCdialogue n = Talker(name, parent, position, 1, conv);
+        DialogueScript d = n.GetComponentInChildren<DialogueScript>();
+        d.shop = d.trader = true;
+        d.wares.AddRange(wares);
+        return n;
+    }
+
+    // the shopkeepers' ware categories by number: 0-13 junk and curios, 14 fetishes (the
+    // festival's), 15-18 food, 19 special food
+    static List<WaresCategory> Wares()
+    {
+        string[] curios = { "item_luckyCoin", "item_crackedMirror", "item_cursedDoll", "item_tradingCard1", "item_tradingCard2", "item_tradingCard3", "item_tradingCard4", "item_tradingCard5", "item_goldCoin" };
+        string[] fetishes = { "item_fetishOfOn", "item_fetishOfSpren", "item_fetishOfDelvine", "item_fetishOfVala", "item_fetishOfBeb", "item_fetishOfLauster", "item_fetishOfAggra", "item_fetishOfHavalana", "item_fetishOfJudith" };
+        string[] food = { "item_breadCrust", "item_bruisedApple", "item_meatPie", "item_saltBun", "item_smokedEel", "item_spicedSkewer", "item_honeyCake", "item_shrimpTails" };
+        string[] special = { "item_goldenPear", "item_honeyCake", "item_clearTonic" };
+        List<WaresCategory> lists = new List<WaresCategory>();
+        for (int i = 0; i < 20; i++)
+        {
+            WaresCategory c = new WaresCategory();
+            if (i == 14) c.cWares.AddRange(fetishes);
+            else if (i == 19) c.cWares.AddRange(special);
+            else if (i >= 15) c.cWares.AddRange(food);
+            else if (i % 2 == 1) c.cWares.AddRange(curios);
+            else for (int j = 0; j < 10; j++) c.cWares.Add("item_" + j);
+            lists.Add(c);
+        }
+        return lists;
+    }
+}
