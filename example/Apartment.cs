@@ -39,11 +39,12 @@ public static partial class Scenes
         r.clearObjects = Obj("clearWindow", room).transform;
         r.stormObjects = Obj("rainyWindow", room).transform;
         r.windowCameraTarget = Obj("windowCameraTarget", room, AptSpawn + new Vector3(0f, 1.6f, -9f)).transform;
+        r.cMan.pauseCamPos[1].position = r.windowCameraTarget.position;
 
         // the bed (sleep and the diary), the chest, the door out
         Thing("bed", "bed", AptSpawn + new Vector3(0.8f, 0.3f, 1.2f), room);
         Thing("chest", "chest", AptSpawn + new Vector3(-0.5f, 0.3f, -3.5f), room);
-        NPCdialogue door = Talker("Door", Obj("doors", room).transform, AptSpawn + new Vector3(0f, 0.5f, -8f), 1, "doors");
+        NPCdialogue door = Talker("Door", Obj("doors", room).transform, AptSpawn + new Vector3(-2.5f, 0.5f, -8f), 1, "doors");
         door.tag = "homeZone";
         DoorZone dz = door.gameObject.AddComponent<DoorZone>();
         dz.n = door;

@@ -31,13 +31,15 @@ public static partial class Scenes
         r.zigDoor = Obj("zigDoor", world, new Vector3(-45f, 12f, -45f)).transform;
         r.zigDoorSound = r.zigDoor.gameObject.AddComponent<AudioSource>();
 
-        // zones: districts ("<number><name>"), a walk-in door to the sewer, luck, a gate, the maze
+        // zones: districts ("<number><name>"), a walk-in door to the sewer, luck, a gate, the maze,
+        // the ziggurat
         Zone("2Pink Market", "districtZone", CitySpawn, new Vector3(30f, 6f, 30f));
         Zone("0Old Quarter", "districtZone", new Vector3(-30f, 0f, -30f), new Vector3(40f, 6f, 40f));
         Zone("sewerDungeon", "homeZone", new Vector3(30f, 0f, -35f), new Vector3(2f, 2f, 2f)).AddComponent<DoorZone>().spawnConnect = 1;
         Zone("goddess shrine", "luckIncrease", new Vector3(-10f, 0f, 30f), new Vector3(4f, 4f, 4f));
         Zone("3", "gateZone", new Vector3(0f, 0f, -20f), new Vector3(6f, 4f, 2f));
         Zone("maze", "mazeZone", new Vector3(-40f, 0f, 40f), new Vector3(10f, 4f, 10f));
+        Zone("ziggurat", "zigguratZone", new Vector3(-45f, 0f, -38f), new Vector3(8f, 6f, 8f));
 
         // the way home: a door that asks before it changes the scene
         Transform doors = Obj("doors", world).transform;
@@ -71,6 +73,13 @@ public static partial class Scenes
         Trader("Swatch Trader", npcs, new Vector3(4f, 0.5f, 16f), "merchantGeneric00", "item_spellswatch356", "item_spellswatch361", "item_spellswatch366", "item_blueGem");
         Trader("Shifty Sallamot", npcs, new Vector3(-14f, 0.5f, -6f), "shiftySallamot", "item_goldCoin", "item_crystalFish", "item_silverShell").gameObject.AddComponent<ShiftySallamot>();
         Trader("Dirt Girl", npcs, new Vector3(-4f, 0.5f, -12f), "dirtGirl", "item_pebble", "item_brokenBottle").gameObject.AddComponent<DirtGirl>();
+        Talker("Pay Office", npcs, new Vector3(10f, 0.5f, 16f), 1, "paycheck");
+        Talker("Mugger", npcs, new Vector3(-16f, 0.5f, 8f), 1, "mugger");
+        // a passer-by with no conversation, who barks when pressed
+        GameObject passer = Obj("Passer-by", npcs, new Vector3(8.5f, 0.5f, 3f), typeof(SphereCollider), typeof(PlayAudioRandomly));
+        passer.layer = LayerMask.NameToLayer("NPC");
+        passer.tag = "NPC";
+        passer.GetComponent<PlayAudioRandomly>().sounds = Sounds(passer.transform, 2);
 
         // a lotto shrine with its prize on show and its sign
         NPCdialogue shrine = Talker("Lotto Shrine", npcs, new Vector3(-10f, 0.5f, 26f), 1, "shrine");
@@ -79,10 +88,38 @@ public static partial class Scenes
         lotto.c = shrine.GetComponentInChildren<DialogueScript>();
         lotto.c.shop = true;
         lotto.c.wares.Add("item_0");
-        Label("signText", Obj("LottoSign", shrine.transform, typeof(MeshRenderer)).transform, "LOTTO");
+        Label("signText", Obj("LottoSign", shrine.transform, typeof(MeshRenderer)).transform, "LOTTO").gameObject.AddComponent<SignFontGlitch>();
         Stall stall = Obj("Bun Stall", world, new Vector3(22f, 0.3f, 2f), typeof(SpriteRenderer), typeof(Stall)).GetComponent<Stall>();
         stall.wares = "item_saltBun";
         stall.curCost = 5f;
+
+        // the quest: an adventurer who may carry the skull (in the hand, child 1's first child), and
+        // the zig door's handle in the ziggurat
+        NPCdialogue adventurer = Talker("Adventurer", npcs, new Vector3(4f, 0.5f, 8f), 1, "skull");
+        Obj("skullHold", Obj("hand", adventurer.transform).transform, new Vector3(4.3f, 1.4f, 8f));
+        Talker("Zig Door", world, new Vector3(-45f, 0.5f, -41f), 1, "zigDoor");
+
+        // effects: a flickering lamp and a spinning prize at the shrine, screens merged into one
+        // mesh, a banner bent by its bones, a walker drawn from a random sheet, a puddle decal
+        ColorFlicker lamp = Img("lottoLamp", shrine.transform).gameObject.AddComponent<ColorFlicker>();
+        lamp.UIimage = true;
+        lamp.color1 = Color.yellow;
+        lamp.color2 = Color.red;
+        Obj("prize", shrine.transform, typeof(SpriteRenderer), typeof(ContinuousRotate)).GetComponent<ContinuousRotate>().rotateSpeed = new Vector3(0f, 90f, 0f);
+        CombineScreens screens = Obj("screens", world, typeof(MeshFilter), typeof(CombineScreens)).GetComponent<CombineScreens>();
+        screens.pinkMeshes = Screens("pinkScreens", screens.transform, 2);
+        screens.yellowMeshes = Screens("yellowScreens", screens.transform, 3);
+        screens.yellowTransform = Obj("yellowScreen", screens.transform, typeof(MeshFilter)).transform;
+        SkinnedMeshRenderer banner = Obj("banner", world, new Vector3(14f, 3f, 14f), typeof(SkinnedMeshRenderer), typeof(MB2_UpdateSkinnedMeshBoundsFromBones)).GetComponent<SkinnedMeshRenderer>();
+        banner.bones = new[] { Obj("bone0", banner.transform, new Vector3(14f, 4f, 14f)).transform, Obj("bone1", banner.transform, new Vector3(15f, 2f, 14.5f)).transform };
+        for (int i = 100; i < 118; i++)
+        {
+            if (Resources.Load<Sprite>("Characters/char_" + i) == null) Resources.Add("Characters/char_" + i, Blank("char_" + i + "_walk_1"));
+        }
+        CharacterSprites walker = Obj("Walker", npcs, new Vector3(6f, 0.5f, 12f), typeof(CharacterSprites)).GetComponent<CharacterSprites>();
+        walker.cameraManager = r.cMan.transform;
+        Obj("sprite", walker.transform, typeof(SpriteRenderer), typeof(Animator), typeof(SpriteLayerChange)).GetComponent<SpriteRenderer>().sprite = Blank("char_000_walk_1");
+        Obj("puddle", world, new Vector3(12f, 0f, 8f), typeof(SpriteRenderer), typeof(Decal)).GetComponent<Decal>().decalLayer = 1;
 
         // the guards who come for a gem hoard
         LootScript loot = Obj("gemVault", world, new Vector3(-30f, 0f, 10f), typeof(SphereCollider), typeof(LootScript)).GetComponent<LootScript>();
@@ -99,6 +136,20 @@ public static partial class Scenes
         Item(12, CitySpawn + new Vector3(-0.4f, 0f, -2.6f));
         Item(19, CitySpawn + new Vector3(1.5f, 0f, 1f));
         Item(31, CitySpawn + new Vector3(-1.8f, 0f, 1.2f));
+        // and one lies in the goddess shrine, to be offered
+        Item(10, new Vector3(-9f, 0f, 31f));
+    }
+
+    // a group of screen quads, each with its own mesh
+    static Transform Screens(string name, Transform parent, int count)
+    {
+        Transform group = Obj(name, parent).transform;
+        for (int i = 0; i < count; i++)
+        {
+            Mesh quad = new Mesh { vertices = new[] { Vector3.zero, Vector3.right, Vector3.up, new Vector3(1f, 1f, 0f) }, triangles = new[] { 0, 2, 1, 2, 3, 1 } };
+            Obj("screen" + i, group, new Vector3(i * 2f, 2f, 0f), typeof(MeshFilter)).GetComponent<MeshFilter>().sharedMesh = quad;
+        }
+        return group;
     }
 
     static RumorCategory Rumors(params string[] convs)

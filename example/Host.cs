@@ -3,10 +3,12 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using InControl;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityStandardAssets.ImageEffects;
 
 // The engine's part: boots the scenes, runs frames at a fixed step and plays input script lines.
 public static class Host
@@ -100,6 +102,13 @@ public static class Host
         }
     }
 
+    // the sprites in a panel's slots; a slot showing the empty sprite is empty
+    private static string Slots(Transform slots, Sprite empty)
+    {
+        Sprite[] s = slots.Cast<Transform>().Select(t => t.GetComponent<Image>().sprite).ToArray();
+        return string.Join(" ", s.Where(x => x != empty).Select(x => x == null ? "none" : x.name)) + " (" + s.Count(x => x == empty) + " empty)";
+    }
+
     private static string Names(IEnumerable<Transform> items)
     {
         return string.Join(", ", items.Where(i => i != null).Select(i => i.name));
@@ -121,17 +130,24 @@ public static class Host
             return sb.ToString();
         }
         sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "state {0}, paused {1}, intro {2} stage {3}, day {4} ({5}) time {6:F3}",
-            g.curState, g.paused, g.intro, g.introStage, g.weekDay, g.GetWeekdayName(), g.timeNum));
+            g.curState, g.paused, g.intro, g.introStage, g.weekDay, g.GetWeekdayName(), g.timeNum) + (g.cMan != null && g.cMan.introCard ? ", intro card" : ""));
         sb.AppendLine("status: " + g.status);
         HUDscript hud = UnityEngine.Object.FindObjectOfType<HUDscript>();
         if (hud != null) sb.AppendLine("HUD: " + hud.moneyHUD.text + " | " + hud.packHUD.text + " | " + hud.districtName.text);
         sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "credits {0:F1}, luck {1:F1}, food {2}/{3:F1}, sick {4}, charges {5}",
             g.municipalCredits, g.luck, g.hasEatenToday, g.minDailyFood, g.sick, g.incineratorCharges));
         if (g.player != null) sb.AppendLine("player " + g.player.position + (g.firstPerson ? " first person" : ""));
+        if (g.player != null) sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "rig: facing {0:F0}, world {1:F0}, gate {2}, sprite y {3:F2}, view y {4:F2} pitch {8:F0}, skull {5}, camera {6} yaw {7:F0}",
+            g.player.eulerAngles.y, g.rotateWithPlayer != null ? g.rotateWithPlayer.eulerAngles.y : 0f, g.gateZone, g.playerScript.sprite.localPosition.y, g.cMan.fpTarget.localPosition.y, g.playerScript.skull.position, g.cMan.cameras[0].position, g.cMan.cameras[0].eulerAngles.y, g.cMan.fpTarget.localEulerAngles.x));
+        TutorialHUD hint = UnityEngine.Object.FindObjectOfType<TutorialHUD>();
+        sb.AppendLine("input " + (g.usingGamepad ? "gamepad" : "mouse") + ", cursor " + Cursor.lockState + (Cursor.visible ? "" : " hidden") + (hint != null ? ", hint: " + hint.GetComponent<Text>().text : ""));
         if (g.itemName != null && g.curState == GameManager.GameState.interacting && g.closestItem != null && g.closestItem.tag == "item") sb.AppendLine("item: " + g.itemName.text + " - " + g.itemText.text);
         sb.AppendLine("inventory: " + Names(g.invItems));
         sb.AppendLine("chest: " + Names(g.chestItems));
-        if (g.dialText != null && g.curState == GameManager.GameState.interacting && !g.paused && g.dialText.text != "")
+        bool chestOpen = g.curState == GameManager.GameState.interacting && g.closestItem != null && g.closestItem.tag == "chest";
+        if (g.curState == GameManager.GameState.inventoryScreen || chestOpen) sb.AppendLine("backpack shows: " + Slots(g.inventoryHandheld.transform, g.inventoryHandheld.transform.parent.GetComponent<Image>().sprite));
+        if (chestOpen) sb.AppendLine("chest shows: " + Slots(g.chestBackground.transform.GetChild(0).GetChild(1), g.chestBackground.sprite));
+        if (g.dialText != null && g.curState == GameManager.GameState.interacting && !g.paused && g.dialText.text != "" && g.closestItem != null && (g.closestItem.tag == "dialogue" || g.closestItem.tag == "homeZone"))
         {
             sb.AppendLine("dialogue: " + g.dialName.text + ": " + g.dialText.text);
             foreach (Button b in new[] { g.dialButton1, g.dialButton2, g.dialButton3 })
@@ -144,10 +160,68 @@ public static class Host
         {
             if (screen.gameObject.activeInHierarchy && g.buyItemUI.curDS != null && g.buyItemUI.curDS.wareDisplay && !g.buyItemUI.curDS.trader) sb.AppendLine("ware: " + Texts(screen));
         }
+        DialogueScript trader = g.buyItemUI != null ? g.buyItemUI.curDS : null;
+        if (trader != null && trader.wareDisplay && trader.trader && g.curState == GameManager.GameState.interacting)
+        {
+            sb.AppendLine("buys: " + string.Join(", ", g.buyItemUI.sellItems.Take(trader.wares.Count).Select(Texts)));
+            sb.AppendLine("to sell: " + string.Join(", ", g.buyItemUI.sellInvItems.Where(i => i.enabled).Select(i => i.sprite.name)) + (g.buyItemUI.noSale.enabled ? " (" + g.buyItemUI.noSale.text + ")" : ""));
+        }
         PauseMenuUI pause = UnityEngine.Object.FindObjectOfType<PauseMenuUI>();
         if (pause != null && g.paused) sb.AppendLine("pause menu: " + pause.toDoListText.text.Replace("\n", " / "));
+        if (g.playerScript != null) sb.AppendLine(Quest(g));
+        if (g.cMan != null) sb.AppendLine(Effects(g));
         if (g.steamSc != null) sb.AppendLine("achievements: " + string.Join(", ", g.steamSc.achievements.Where(a => a.m_bAchieved).Select(a => a.m_strName)));
+        string voices = string.Join(", ", UnityEngine.Object.FindObjectsOfType<PlayAudioRandomly>().Where(v => v.sounds != null && v.sounds.Any(s => s.isPlaying)).Select(v => v.name));
+        if (voices != "") sb.AppendLine("voices: " + voices);
         sb.AppendLine("events: " + string.Join(", ", GoogleAnalyticsV4.LoggedEvents));
         return sb.ToString();
+    }
+
+    private static string F(float v, string format = "F1")
+    {
+        return v.ToString(format, CultureInfo.InvariantCulture);
+    }
+
+    // the quest's progress and the scene's quest objects
+    private static string Quest(GameManager g)
+    {
+        List<string> q = new List<string> { "quest " + g.questProgress, "dream stage " + g.dreamStage };
+        if (g.playerScript.skullFollow != null && g.playerScript.skullFollow.target != null) q.Add("skull follows " + g.playerScript.skullFollow.target.name);
+        if (g.r != null && g.r.zigDoor != null) q.Add("zig door y " + F(g.r.zigDoor.position.y));
+        foreach (Ghost ghost in UnityEngine.Object.FindObjectsOfType<Ghost>()) q.Add("ghost " + F(Vector3.Distance(ghost.transform.position, g.player.position)) + " away");
+        foreach (LootScript loot in UnityEngine.Object.FindObjectsOfType<LootScript>()) q.Add("gem guards " + (loot.lootObjects.gameObject.activeSelf ? "out" : "away"));
+        foreach (ShelfScript shelf in UnityEngine.Object.FindObjectsOfType<ShelfScript>()) q.Add(shelf.name + " " + string.Join(" ", shelf.statues.Select(s => s.sprite == null ? "-" : s.sprite.name)));
+        foreach (DreamVision d in UnityEngine.Object.FindObjectsOfType<DreamVision>()) q.Add(d.name + " " + F(d.GetComponent<Image>().color.a, "F2"));
+        return "quest: " + string.Join(", ", q);
+    }
+
+    // what the renderer would draw with: the camera effects, then the scene's own effects
+    private static string Effects(GameManager g)
+    {
+        Transform cam = g.cMan.cameras[0];
+        Transform main = g.cMan.pixelateScr.transform;
+        Blur blur = cam.GetComponent<Blur>();
+        ContrastEnhance contrast = main.GetComponent<ContrastEnhance>();
+        ColorCorrectionCurves hue = main.GetComponent<ColorCorrectionCurves>();
+        // the pixelate scale is read by its OnRenderImage only, which no renderer calls here
+        object scale = typeof(PixelateScript).GetField("scale", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(g.cMan.pixelateScr);
+        List<string> e = new List<string>
+        {
+            "blur " + (blur.enabled ? "on " + blur.iterations : "off"), "noise " + (cam.GetComponent<NoiseAndGrain>().enabled ? "" : "off ") + F(cam.GetComponent<NoiseAndGrain>().intensityMultiplier, "F2"),
+            "vortex " + F(main.GetComponent<Vortex>().angle), "contrast " + (contrast.enabled ? "" : "off ") + F(contrast.intensity, "F2") + "/" + F(contrast.threshold, "F3"),
+            "aberration " + F(main.GetComponent<VignetteAndChromaticAberration>().chromaticAberration, "F2"), "hue " + (hue.enabled ? hue.selectiveToColor.ToString() : "off"),
+            "pixelate " + scale, "mirrors " + string.Concat(g.cMan.mirrorCams.Select(m => m.enabled ? "1" : "0"))
+        };
+        foreach (PixelQuad x in UnityEngine.Object.FindObjectsOfType<PixelQuad>()) e.Add("pixel quad " + x.low[0].targetTexture.width + "x" + x.low[0].targetTexture.height + " scale " + x.transform.localScale);
+        foreach (SignFontGlitch x in UnityEngine.Object.FindObjectsOfType<SignFontGlitch>()) { Vector2 o = x.GetComponent<Text>().material.GetTextureOffset("_MainTex"); e.Add("sign offset " + F(o.x, "F4") + "/" + F(o.y, "F4")); }
+        foreach (ColorFlicker x in UnityEngine.Object.FindObjectsOfType<ColorFlicker>()) e.Add("flicker " + x.GetComponent<Image>().color);
+        foreach (CombineScreens x in UnityEngine.Object.FindObjectsOfType<CombineScreens>()) e.Add("screens " + x.GetComponent<MeshFilter>().mesh.vertices.Length + "+" + x.yellowTransform.GetComponent<MeshFilter>().mesh.vertices.Length + " vertices");
+        foreach (SkinnedMeshRenderer x in UnityEngine.Object.FindObjectsOfType<SkinnedMeshRenderer>()) e.Add("bone bounds " + x.localBounds.center + " " + x.localBounds.size);
+        foreach (CharacterSprites x in UnityEngine.Object.FindObjectsOfType<CharacterSprites>()) e.Add("sheet " + x.GetComponentInChildren<SpriteRenderer>().sprite.name);
+        foreach (SpriteLayerChange x in UnityEngine.Object.FindObjectsOfType<SpriteLayerChange>()) e.Add("sprite layer " + x.gameObject.layer);
+        foreach (Decal x in UnityEngine.Object.FindObjectsOfType<Decal>()) e.Add("decal y " + F(x.transform.position.y, "F3"));
+        foreach (ContinuousRotate x in UnityEngine.Object.FindObjectsOfType<ContinuousRotate>()) e.Add("spin " + F(x.transform.eulerAngles.y, "F0"));
+        foreach (SewerDoorScript x in UnityEngine.Object.FindObjectsOfType<SewerDoorScript>()) e.Add("hatch " + F(x.doorL.position.x, "F2") + "/" + F(x.doorR.position.x, "F2"));
+        return "effects: " + string.Join(", ", e);
     }
 }

@@ -86,12 +86,18 @@ public static partial class Scenes
         Player ps = r.playerScript = p.GetComponent<Player>();
         r.player = p.transform;
         ps.worldSize = WorldSize;
-        ps.wallCheck = Obj("wallCheck", p.transform, new Vector3(0f, 0.9f, 0.9f)).transform;
+        ps.wallCheck = Obj("wallCheck", p.transform, spawn + new Vector3(0f, 0.9f, 0.9f)).transform;
         ps.floorCheck = Obj("floorCheck", p.transform).transform;
         ps.sprite = Obj("sprite", p.transform, typeof(Animator), typeof(SpriteRenderer), typeof(FuckinSylaroWantsAGoddamnJumpButton)).transform;
         ps.shadowAnim = Obj("shadow", p.transform, typeof(Animator)).GetComponent<Animator>();
-        Transform fp = Obj("fpTarget", p.transform, new Vector3(0f, 0.6f, 0f), typeof(HeadBob), typeof(MouseLook)).transform;
+        Transform fp = Obj("fpTarget", p.transform, spawn + new Vector3(0f, 0.6f, 0f), typeof(HeadBob), typeof(MouseLook)).transform;
         fp.GetComponent<MouseLook>().axes = MouseLook.RotationAxes.MouseY;
+        // the look's inspector values: degrees a second per unit of mouse or stick
+        foreach (MouseLook look in new[] { p.GetComponent<MouseLook>(), fp.GetComponent<MouseLook>() })
+        {
+            look.SetSensitivity(120f);
+            look.gamepadSensitivity = 1f;
+        }
         ps.spawnPoints = new[] { Obj("spawn0", null, spawn).transform, Obj("spawn1", null, spawn).transform };
         ps.crowdAudioSource = Obj("crowdAudio", p.transform, typeof(AudioSource)).transform;
         FollowTarget pivot = Obj("skullPivot", null, typeof(FollowTarget), typeof(skullOffsetRotation)).GetComponent<FollowTarget>();
@@ -128,6 +134,11 @@ public static partial class Scenes
         main.tag = "MainCamera";
         c.bloom2007 = main.GetComponent<Bloom>();
         c.pixelateScr = main.GetComponent<PixelateScript>();
+        // the first-person hue shift, and the pixel camera's quad showing the main camera's picture
+        ColorCorrectionCurves cc = main.AddComponent<ColorCorrectionCurves>();
+        cc.selectiveToColor = new Color(0.8f, 0.3f, 0.6f);
+        main.AddComponent<PsychedelicHueShift>().cc = cc;
+        Obj("pixelQuad", c.cameras[0].GetChild(0), typeof(MeshRenderer), typeof(PixelQuad)).GetComponent<PixelQuad>().low = new List<Camera> { main.GetComponent<Camera>() };
         c.skyCam = Obj("skyCamera", c.transform, typeof(Camera)).transform;
         c.effectCam = Obj("effectCamera", c.transform, typeof(Camera)).GetComponent<Camera>();
         c.mirrorCams = new Camera[4];

@@ -14,6 +14,18 @@ public class BuyItemUI : MonoBehaviour
     public List<RectTransform> sellItems = new List<RectTransform>();//rows of the trader's wares and prices.
     public Text noSale;//shown when the player has nothing the trader wants.
     public Transform sellCursor;
+    private DialogueScript shownDS;//the shop whose wares the screens page through.
+
+    //another shop starts at its first ware, so currentItem always indexes curDS's wares.
+    void Update()
+    {
+        if (curDS != shownDS && itemCount > 0)
+        {
+            shownDS = curDS;
+            currentItem = itemCount - 1;
+            Arrow(false);
+        }
+    }
 
     //pages to the previous (left) or next ware, wrapping around, and shows only its screen.
     public void Arrow(bool left)

@@ -19,6 +19,7 @@ public class NPCdialogue : MonoBehaviour
 
     private List<ConvNode> nodes = new List<ConvNode>();
     private List<string> actions = new List<string>();//the action of each node, empty for none.
+    private string convName;
     private GameManager gMan;
 
     void Start()
@@ -39,7 +40,7 @@ public class NPCdialogue : MonoBehaviour
     //reads the chosen conversation into nodes. The dialogue manager must have read the file already.
     public void LoadConversation()
     {
-        string convName = convNames[randomConv >= 0 ? randomConv : Random.Range(0, convNames.Count)];
+        convName = convNames[randomConv >= 0 ? randomConv : Random.Range(0, convNames.Count)];
         nodes.Clear();
         actions.Clear();
         currentNode = 0;
@@ -95,6 +96,9 @@ public class NPCdialogue : MonoBehaviour
                 break;
         }
         gMan.dialText.text = string.Format(node.prompt, a, b);
+        //a heard conversation is a used rumor; DynamicRumors deals the unused ones first.
+        if (!gMan.rumorsUsed.Contains(convName))
+            gMan.rumorsUsed.Add(convName);
         Button[] buttons = { gMan.dialButton1, gMan.dialButton2, gMan.dialButton3 };
         for (int i = 0; i < buttons.Length; i++)
         {
