@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Audio;
 using UnityEngine.UI;
 
 // world01, the city: the shared rig at the city spawn, the city's own references, zones, doors,
@@ -98,6 +99,19 @@ public static partial class Scenes
         NPCdialogue adventurer = Talker("Adventurer", npcs, new Vector3(4f, 0.5f, 8f), 1, "skull");
         Obj("skullHold", Obj("hand", adventurer.transform).transform, new Vector3(4.3f, 1.4f, 8f));
         Talker("Zig Door", world, new Vector3(-45f, 0.5f, -41f), 1, "zigDoor");
+
+        // the sky and the festival: clouds tinted by the clock, the festival's mix and its band
+        // (Theday only), and the force field that closes gate 2 late in the day
+        CloudsColor clouds = Obj("clouds", world, new Vector3(0f, 30f, 0f), typeof(MeshRenderer), typeof(CloudsColor)).GetComponent<CloudsColor>();
+        clouds.colors = new Gradient();
+        clouds.colors.SetKeys(new[] { new GradientColorKey(new Color(1f, 0.8f, 0.7f), 0f), new GradientColorKey(Color.white, 0.5f), new GradientColorKey(new Color(0.3f, 0.2f, 0.5f), 1f) }, new[] { new GradientAlphaKey(1f, 0f) });
+        FestivalMusicMix mix = Obj("festivalMusic", null, typeof(FestivalMusicMix)).GetComponent<FestivalMusicMix>();
+        mix.festivalMixer = new AudioMixer();
+        new AudioMixerSnapshot(mix.festivalMixer, "festival_morning");
+        new AudioMixerSnapshot(mix.festivalMixer, "festival_evening");
+        SyncFestivalAudio band = Obj("festivalBand", world, typeof(AudioSource), typeof(AudioSource), typeof(SyncFestivalAudio)).GetComponent<SyncFestivalAudio>();
+        band.lead = band.GetComponent<AudioSource>();
+        Obj("gateField", world, new Vector3(0f, 0f, -22f), typeof(ForceField)).GetComponent<ForceField>().gateNum = 2;
 
         // effects: a flickering lamp and a spinning prize at the shrine, screens merged into one
         // mesh, a banner bent by its bones, a walker drawn from a random sheet, a puddle decal

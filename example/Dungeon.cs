@@ -47,7 +47,7 @@ public static partial class Scenes
         // to the left, the maze: a tablet piece lies in it, and its ghost chases the player and,
         // on catching them, sends them up to the city
         Zone("maze", "mazeZone", s + new Vector3(-8f, 0f, 2f), new Vector3(8f, 4f, 8f), sewer);
-        Item(224, s + new Vector3(-10f, 0f, 2f), sewer);
+        Item(224, s + new Vector3(-6f, 0f, 1f)).destroy = true;
         Ghost ghost = Obj("ghost", sewer, s + new Vector3(-11f, 0.8f, 5f), typeof(SpriteRenderer), typeof(Ghost)).GetComponent<Ghost>();
         ghost.player = ghost.look = r.player;
         ghost.home = Obj("ghostHome", sewer, ghost.transform.position).transform;

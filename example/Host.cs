@@ -136,6 +136,7 @@ public static class Host
         if (hud != null) sb.AppendLine("HUD: " + hud.moneyHUD.text + " | " + hud.packHUD.text + " | " + hud.districtName.text);
         sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "credits {0:F1}, luck {1:F1}, food {2}/{3:F1}, sick {4}, charges {5}",
             g.municipalCredits, g.luck, g.hasEatenToday, g.minDailyFood, g.sick, g.incineratorCharges));
+        if (g.currentLevel == 1 || g.currentLevel == 2) sb.AppendLine(Weather(g));
         if (g.player != null) sb.AppendLine("player " + g.player.position + (g.firstPerson ? " first person" : ""));
         if (g.player != null) sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "rig: facing {0:F0}, world {1:F0}, gate {2}, sprite y {3:F2}, view y {4:F2} pitch {8:F0}, skull {5}, camera {6} yaw {7:F0}",
             g.player.eulerAngles.y, g.rotateWithPlayer != null ? g.rotateWithPlayer.eulerAngles.y : 0f, g.gateZone, g.playerScript.sprite.localPosition.y, g.cMan.fpTarget.localPosition.y, g.playerScript.skull.position, g.cMan.cameras[0].position, g.cMan.cameras[0].eulerAngles.y, g.cMan.fpTarget.localEulerAngles.x));
@@ -167,7 +168,10 @@ public static class Host
             sb.AppendLine("to sell: " + string.Join(", ", g.buyItemUI.sellInvItems.Where(i => i.enabled).Select(i => i.sprite.name)) + (g.buyItemUI.noSale.enabled ? " (" + g.buyItemUI.noSale.text + ")" : ""));
         }
         PauseMenuUI pause = UnityEngine.Object.FindObjectOfType<PauseMenuUI>();
-        if (pause != null && g.paused) sb.AppendLine("pause menu: " + pause.toDoListText.text.Replace("\n", " / "));
+        if (pause != null && g.paused) sb.AppendLine("pause menu" + (pause.optionMenu ? " (options)" : pause.creditsButtonText.text == "back" ? " (credits)" : "") + ": " + pause.toDoListText.text.Replace("\n", " / "));
+        if (pause != null && g.paused) sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "options: sensitivity {0:F2}, sfx {1:F1} (mixer {10:F1}), music {2:F1} (mixer {11:F1}), invert Y {3}, 2007 mode {4} (bloom {5}, pixelate {6}), ghosts {7}, colour-sensitive {8} ({9} hidden)",
+            g.camSensitivity, g.sfxVol, g.musicVol, g.invertY, g.mode2007, g.cMan.bloom2007.enabled, g.cMan.pixelateScr.enabled, g.ghosts, g.colorSensitiveMode, pause.hideColorsensitive.Count(t => !t.gameObject.activeSelf), g.r.allSFX.GetFloat("vol", out float sfx) ? sfx : 0f, g.r.allMusic.GetFloat("vol", out float music) ? music : 0f));
+        if (Application.quitRequested) sb.AppendLine("quit");
         if (g.playerScript != null) sb.AppendLine(Quest(g));
         if (g.cMan != null) sb.AppendLine(Effects(g));
         if (g.steamSc != null) sb.AppendLine("achievements: " + string.Join(", ", g.steamSc.achievements.Where(a => a.m_bAchieved).Select(a => a.m_strName)));
@@ -180,6 +184,23 @@ public static class Host
     private static string F(float v, string format = "F1")
     {
         return v.ToString(format, CultureInfo.InvariantCulture);
+    }
+
+    // the day's light and weather, and the scene's weather and festival objects
+    private static string Weather(GameManager g)
+    {
+        List<string> w = new List<string>
+        {
+            g.stormy ? "stormy" : "clear", "ambient " + RenderSettings.ambientLight, "fog " + RenderSettings.fogColor + " " + F(RenderSettings.fogDensity, "F4"),
+            "sky " + g.cMan.skyCam.GetComponent<Camera>().backgroundColor, "moon " + g.moonLight.color, "mug risk " + F(g.mugRisk, "F2"),
+            (g.stormObjects.gameObject.activeSelf ? "storm" : "clear") + " scenery", "festival " + (g.itemManager.festivalScaffolds.gameObject.activeSelf ? "scaffolds" : "-") + (g.itemManager.festivalLights.gameObject.activeSelf ? " lights" : "")
+        };
+        foreach (CloudsColor x in UnityEngine.Object.FindObjectsOfType<CloudsColor>()) w.Add("clouds " + x.GetComponent<Renderer>().material.color);
+        foreach (DaylightIntensity x in UnityEngine.Object.FindObjectsOfType<DaylightIntensity>()) w.Add("daylight " + F(x.GetComponent<Light>().intensity, "F2"));
+        foreach (FestivalMusicMix x in UnityEngine.Object.FindObjectsOfType<FestivalMusicMix>()) w.Add("mix " + (x.festivalMixer.activeSnapshot != null ? x.festivalMixer.activeSnapshot.name : "-"));
+        foreach (SyncFestivalAudio x in UnityEngine.Object.FindObjectsOfType<SyncFestivalAudio>()) w.Add(x.name + (x.lead.isPlaying ? " playing" : " quiet"));
+        foreach (ForceField x in UnityEngine.Object.FindObjectsOfType<ForceField>()) w.Add("force field y " + F(x.transform.position.y));
+        return "weather: " + string.Join(", ", w);
     }
 
     // the quest's progress and the scene's quest objects

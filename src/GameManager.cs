@@ -220,11 +220,11 @@ public class GameManager : UnitySingletonPersistent<GameManager>
             // from the first.
             if (currentLevel == 0 && initialized) {
                 Debug.Log("RESET BC DEMO ?");
-                weekDay = 7;
+                weekDay = 6;
                 intro = true;
                 invItems.Clear();
                 chestItems.Clear();
-                municipalCredits = UnityEngine.Random.Range(70f,90f);
+                municipalCredits = UnityEngine.Random.Range(80f,110f);
                 initialized = false;
                 start = true;
                 stormy = false;

@@ -96,7 +96,7 @@ public class NPCdialogue : MonoBehaviour
                 break;
         }
         gMan.dialText.text = string.Format(node.prompt, a, b);
-        //a heard conversation is a used rumor; DynamicRumors deals the unused ones first.
+        //a heard conversation counts as a used rumor when DynamicRumors deals them.
         if (!gMan.rumorsUsed.Contains(convName))
             gMan.rumorsUsed.Add(convName);
         Button[] buttons = { gMan.dialButton1, gMan.dialButton2, gMan.dialButton3 };
