@@ -103,8 +103,7 @@ public static partial class Scenes
         // the sky and the festival: clouds tinted by the clock, the festival's mix and its band
         // (Theday only), and the force field that closes gate 2 late in the day
         CloudsColor clouds = Obj("clouds", world, new Vector3(0f, 30f, 0f), typeof(MeshRenderer), typeof(CloudsColor)).GetComponent<CloudsColor>();
-        clouds.colors = new Gradient();
-        clouds.colors.SetKeys(new[] { new GradientColorKey(new Color(1f, 0.8f, 0.7f), 0f), new GradientColorKey(Color.white, 0.5f), new GradientColorKey(new Color(0.3f, 0.2f, 0.5f), 1f) }, new[] { new GradientAlphaKey(1f, 0f) });
+        clouds.colors = Grad(new Color(1f, 0.8f, 0.7f), new Color(0.3f, 0.2f, 0.5f));
         FestivalMusicMix mix = Obj("festivalMusic", null, typeof(FestivalMusicMix)).GetComponent<FestivalMusicMix>();
         mix.festivalMixer = new AudioMixer();
         new AudioMixerSnapshot(mix.festivalMixer, "festival_morning");

@@ -145,6 +145,8 @@ public static class Host
         if (g.itemName != null && g.curState == GameManager.GameState.interacting && g.closestItem != null && g.closestItem.tag == "item") sb.AppendLine("item: " + g.itemName.text + " - " + g.itemText.text);
         sb.AppendLine("inventory: " + Names(g.invItems));
         sb.AppendLine("chest: " + Names(g.chestItems));
+        diaryUI diary = UnityEngine.Object.FindObjectOfType<diaryUI>();
+        if (diary != null) sb.AppendLine("diary" + (g.editDiary ? " (open)" : "") + ": \"" + diary.inputFieldText.text + "\", entries: " + string.Join(" / ", g.diaryEntries));
         bool chestOpen = g.curState == GameManager.GameState.interacting && g.closestItem != null && g.closestItem.tag == "chest";
         if (g.curState == GameManager.GameState.inventoryScreen || chestOpen) sb.AppendLine("backpack shows: " + Slots(g.inventoryHandheld.transform, g.inventoryHandheld.transform.parent.GetComponent<Image>().sprite));
         if (chestOpen) sb.AppendLine("chest shows: " + Slots(g.chestBackground.transform.GetChild(0).GetChild(1), g.chestBackground.sprite));

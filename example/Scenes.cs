@@ -121,7 +121,7 @@ public static partial class Scenes
         c.target = p.transform;
         c.fpTarget = fp;
         c.worldSize = WorldSize;
-        c.skyColorStormy = new Gradient();
+        c.skyColorStormy = Grad(new Color(0.45f, 0.5f, 0.55f), new Color(0.1f, 0.1f, 0.15f));
         c.cameras = new Transform[4];
         for (int i = 0; i < 4; i++)
         {
@@ -147,9 +147,9 @@ public static partial class Scenes
         c.flyCam = Obj("flyCamera", c.transform).transform;
         FogColorDensity fog = c.GetComponent<FogColorDensity>();
         fog.stormFogDensity = AnimationCurve.Linear(0f, 0.03f, 1f, 0.05f);
-        fog.stormAmbientLight = new Gradient();
-        fog.stormFogColor = new Gradient();
-        fog.moonColor = new Gradient();
+        fog.stormAmbientLight = Grad(new Color(0.5f, 0.5f, 0.55f), new Color(0.15f, 0.15f, 0.2f));
+        fog.stormFogColor = Grad(new Color(0.55f, 0.55f, 0.6f), new Color(0.12f, 0.12f, 0.16f));
+        fog.moonColor = Grad(new Color(0.5f, 0.55f, 0.6f), new Color(0.2f, 0.2f, 0.3f));
         c.GetComponent<IntroCardAnimation>().cMan = c;
 
         // HUD
@@ -340,6 +340,14 @@ public static partial class Scenes
         go.GetComponent<BoxCollider>().isTrigger = true;
         go.transform.localScale = size;
         return go;
+    }
+
+    // a colour over the day, from the morning's to the night's
+    static Gradient Grad(Color morning, Color night)
+    {
+        Gradient g = new Gradient();
+        g.SetKeys(new[] { new GradientColorKey(morning, 0f), new GradientColorKey(night, 1f) }, new[] { new GradientAlphaKey(1f, 0f) });
+        return g;
     }
 
     static AudioSource[] Sounds(Transform parent, int count)
