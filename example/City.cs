@@ -99,6 +99,11 @@ public static partial class Scenes
         NPCdialogue adventurer = Talker("Adventurer", npcs, new Vector3(4f, 0.5f, 8f), 1, "skull");
         Obj("skullHold", Obj("hand", adventurer.transform).transform, new Vector3(4.3f, 1.4f, 8f));
         Talker("Zig Door", world, new Vector3(-45f, 0.5f, -41f), 1, "zigDoor");
+        // a seller of the sweets that grant (or wipe) achievements
+        DialogueScript sweets = Talker("Sweet Seller", npcs, new Vector3(13f, 0.5f, 17f), 1, "merchantGeneric01").GetComponentInChildren<DialogueScript>();
+        sweets.shop = true;
+        sweets.costMultiplier = 0.2f;
+        sweets.wares.AddRange(new[] { "item_cheapThrill", "item_cheatersCandy", "item_worthwhileSweet", "item_mysteryMorsel" });
 
         // the sky and the festival: clouds tinted by the clock, the festival's mix and its band
         // (Theday only), and the force field that closes gate 2 late in the day

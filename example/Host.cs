@@ -145,6 +145,7 @@ public static class Host
         if (g.itemName != null && g.curState == GameManager.GameState.interacting && g.closestItem != null && g.closestItem.tag == "item") sb.AppendLine("item: " + g.itemName.text + " - " + g.itemText.text);
         sb.AppendLine("inventory: " + Names(g.invItems));
         sb.AppendLine("chest: " + Names(g.chestItems));
+        if (Application.loadedLevel == 0 || Application.loadedLevel == 2) sb.AppendLine("save files: " + string.Join(", ", Directory.GetFiles(Application.persistentDataPath).Select(Path.GetFileName).OrderBy(f => f)));
         diaryUI diary = UnityEngine.Object.FindObjectOfType<diaryUI>();
         if (diary != null) sb.AppendLine("diary" + (g.editDiary ? " (open)" : "") + ": \"" + diary.inputFieldText.text + "\", entries: " + string.Join(" / ", g.diaryEntries));
         bool chestOpen = g.curState == GameManager.GameState.interacting && g.closestItem != null && g.closestItem.tag == "chest";
@@ -173,7 +174,6 @@ public static class Host
         if (pause != null && g.paused) sb.AppendLine("pause menu" + (pause.optionMenu ? " (options)" : pause.creditsButtonText.text == "back" ? " (credits)" : "") + ": " + pause.toDoListText.text.Replace("\n", " / "));
         if (pause != null && g.paused) sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "options: sensitivity {0:F2}, sfx {1:F1} (mixer {10:F1}), music {2:F1} (mixer {11:F1}), invert Y {3}, 2007 mode {4} (bloom {5}, pixelate {6}), ghosts {7}, colour-sensitive {8} ({9} hidden)",
             g.camSensitivity, g.sfxVol, g.musicVol, g.invertY, g.mode2007, g.cMan.bloom2007.enabled, g.cMan.pixelateScr.enabled, g.ghosts, g.colorSensitiveMode, pause.hideColorsensitive.Count(t => !t.gameObject.activeSelf), g.r.allSFX.GetFloat("vol", out float sfx) ? sfx : 0f, g.r.allMusic.GetFloat("vol", out float music) ? music : 0f));
-        if (Application.quitRequested) sb.AppendLine("quit");
         if (g.playerScript != null) sb.AppendLine(Quest(g));
         if (g.cMan != null) sb.AppendLine(Effects(g));
         if (g.steamSc != null) sb.AppendLine("achievements: " + string.Join(", ", g.steamSc.achievements.Where(a => a.m_bAchieved).Select(a => a.m_strName)));

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using UnityEngine;
 
 // The start: builds the scenes, then plays the input script given on the command line.
 // Settings: --seed N makes UnityEngine.Random repeatable; --save DIR is the save folder.
@@ -23,6 +24,11 @@ public static class Program
         foreach (string line in File.ReadAllLines(args[0]))
         {
             Host.Run(line, Console.Out);
+            if (Application.quitRequested)
+            {
+                Console.WriteLine("quit");
+                return 0;
+            }
         }
         return 0;
     }

@@ -824,6 +824,7 @@ public class GameManager : UnitySingletonPersistent<GameManager>
         }
         else if (currentLevel == 1) {
             Debug.Log( "initialize world01");
+            hasLeftHomeToday = true;
             musicMan = r.musicMan;
             stormGround = r.stormGround;
             clearGround = r.clearGround;
