@@ -89,7 +89,7 @@ public static partial class Scenes
         lotto.c = shrine.GetComponentInChildren<DialogueScript>();
         lotto.c.shop = true;
         lotto.c.wares.Add("item_0");
-        Label("signText", Obj("LottoSign", shrine.transform, typeof(MeshRenderer)).transform, "LOTTO").gameObject.AddComponent<SignFontGlitch>();
+        Label("signText", Obj("LottoSign", shrine.transform, typeof(MeshRenderer)).transform, "LOTTO").gameObject.AddComponent<SignFontGlitch>().gender = true;
         Stall stall = Obj("Bun Stall", world, new Vector3(22f, 0.3f, 2f), typeof(SpriteRenderer), typeof(Stall)).GetComponent<Stall>();
         stall.wares = "item_saltBun";
         stall.curCost = 5f;
@@ -98,6 +98,10 @@ public static partial class Scenes
         // the zig door's handle in the ziggurat
         NPCdialogue adventurer = Talker("Adventurer", npcs, new Vector3(4f, 0.5f, 8f), 1, "skull");
         Obj("skullHold", Obj("hand", adventurer.transform).transform, new Vector3(4.3f, 1.4f, 8f));
+        // Orloqq, who reads the quest tablet, and two of its pieces (the third lies in the sewer)
+        Talker("Orloqq", npcs, new Vector3(-4f, 0.5f, 16f), 1, "orloqq");
+        Item(222, new Vector3(-20f, 0f, 20f)).destroy = true;
+        Item(223, new Vector3(20f, 0f, -20f)).destroy = true;
         Talker("Zig Door", world, new Vector3(-45f, 0.5f, -41f), 1, "zigDoor");
         // a seller of the sweets that grant (or wipe) achievements
         DialogueScript sweets = Talker("Sweet Seller", npcs, new Vector3(13f, 0.5f, 17f), 1, "merchantGeneric01").GetComponentInChildren<DialogueScript>();
@@ -117,8 +121,9 @@ public static partial class Scenes
         band.lead = band.GetComponent<AudioSource>();
         Obj("gateField", world, new Vector3(0f, 0f, -22f), typeof(ForceField)).GetComponent<ForceField>().gateNum = 2;
 
-        // effects: a flickering lamp and a spinning prize at the shrine, screens merged into one
-        // mesh, a banner bent by its bones, a walker drawn from a random sheet, a puddle decal
+        // effects: the lotto sign glitches as the gender fades; a flickering lamp and a spinning
+        // prize at the shrine, screens merged into one mesh, a banner bent by its bones, a walker
+        // drawn from a random sheet, a puddle decal
         ColorFlicker lamp = Img("lottoLamp", shrine.transform).gameObject.AddComponent<ColorFlicker>();
         lamp.UIimage = true;
         lamp.color1 = Color.yellow;

@@ -2,6 +2,7 @@ using UnityEngine;
 
 // sewerDungeon, walked in first person: the way back up to the city behind the spawn, ahead the
 // skull door and the skull on its plinth; after the intro a bridge leads to a hatch up instead.
+// To the left lies the ghost maze.
 public static partial class Scenes
 {
     public static readonly Vector3 DungeonSpawn = new Vector3(20f, 0f, 20f);

@@ -94,6 +94,12 @@ public class NPCdialogue : MonoBehaviour
             case "endGame":
                 gMan.EndGame();
                 break;
+            case "tablet":
+                //the three pieces of the quest tablet lift the curse's quest to hiring an adventurer.
+                if (gMan.questProgress == 0 && gMan.CheckItem("itemSheet_222") && gMan.CheckItem("itemSheet_223") && gMan.CheckItem("itemSheet_224"))
+                    gMan.questProgress = 1;
+                a = gMan.questProgress >= 1 ? "The tablet is whole. Hire an adventurer to carry that skull." : "The tablet is not whole yet.";
+                break;
         }
         gMan.dialText.text = string.Format(node.prompt, a, b);
         //a heard conversation counts as a used rumor when DynamicRumors deals them.
