@@ -151,6 +151,13 @@ public class ItemsInventoryStatusTests
         G.KeepItem();
         Assert.Equal(9, G.invItems.Count);
         Assert.False(bottle.held);
+        // a kept item taken out of the full backpack goes back in
+        G.closestItem = coin.transform;
+        G.curState = GameManager.GameState.interacting;
+        coin.held = false;
+        G.KeepItem();
+        Assert.True(coin.held);
+        Assert.Equal(GameManager.GameState.walking, G.curState);
     }
 
     [Fact]
