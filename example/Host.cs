@@ -26,6 +26,8 @@ public static class Host
             string[] parts = line.Split(new[] { ' ' }, 2);
             LayerMask.layerNames[int.Parse(parts[0])] = parts[1].Trim();
         }
+        // the player's default quality level of a desktop build; the lowest (0) turns some effects off
+        QualitySettings.SetQualityLevel(3);
         Scenes.Register();
         Engine.Start();
     }

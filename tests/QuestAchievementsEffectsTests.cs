@@ -275,6 +275,8 @@ public class QuestAchievementsEffectsTests : IDisposable
         Assert.InRange(main.GetComponent<VignetteAndChromaticAberration>().chromaticAberration, 70f, 80f);
         Assert.True(main.GetComponent<ColorCorrectionCurves>().enabled);
         Assert.NotEqual(0f, main.GetComponent<Vortex>().angle);
+        Assert.Equal(0.9f, G.cMan.cameras[0].GetComponent<NoiseAndGrain>().intensityMultiplier, 2);
+        Assert.InRange(main.GetComponent<ContrastEnhance>().intensity, 5f, 6f);
         Assert.NotEqual(Vector2.zero, Object.FindObjectOfType<SignFontGlitch>().GetComponent<Text>().material.GetTextureOffset("_MainTex"));
     }
 }
