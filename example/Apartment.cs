@@ -26,11 +26,7 @@ public static partial class Scenes
         ReferenceManager r = Rig(AptSpawn);
         Transform room = Obj("apartment", null).transform;
         // eating at home may play the luck cues
-        r.musicMan = Obj("musicManager", room, typeof(MusicManager)).GetComponent<MusicManager>();
-        r.musicMan.luckAudio = Obj("luckAudio", r.musicMan.transform, typeof(PlayAudioRandomly)).GetComponent<PlayAudioRandomly>();
-        r.musicMan.luckAudio.sounds = Sounds(r.musicMan.luckAudio.transform, 2);
-        r.musicMan.curseAudio = Obj("curseAudio", r.musicMan.transform, typeof(PlayAudioRandomly)).GetComponent<PlayAudioRandomly>();
-        r.musicMan.curseAudio.sounds = Sounds(r.musicMan.curseAudio.transform, 2);
+        r.musicMan = Music(room);
 
         // the window: moonlight, daylight by the clock, clear or rainy panes, the camera's view out
         r.moonLight = Obj("moon", room, typeof(Light)).GetComponent<Light>();

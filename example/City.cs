@@ -13,11 +13,7 @@ public static partial class Scenes
     {
         ReferenceManager r = Rig(CitySpawn);
         Transform world = r.rotateWithPlayer = Obj("world", null).transform;
-        r.musicMan = Obj("musicManager", null, typeof(MusicManager)).GetComponent<MusicManager>();
-        r.musicMan.luckAudio = Obj("luckAudio", r.musicMan.transform, typeof(PlayAudioRandomly)).GetComponent<PlayAudioRandomly>();
-        r.musicMan.luckAudio.sounds = Sounds(r.musicMan.luckAudio.transform, 2);
-        r.musicMan.curseAudio = Obj("curseAudio", r.musicMan.transform, typeof(PlayAudioRandomly)).GetComponent<PlayAudioRandomly>();
-        r.musicMan.curseAudio.sounds = Sounds(r.musicMan.curseAudio.transform, 2);
+        r.musicMan = Music(null);
         r.moonLight = Obj("moon", null, typeof(Light)).GetComponent<Light>();
         r.moonLight.color = new Color(0.7f, 0.75f, 0.9f);
         r.clearObjects = Obj("clearObjects", world).transform;

@@ -381,6 +381,17 @@ public static partial class Scenes
         return go.GetComponent<ItemInfo>();
     }
 
+    // the music manager with its luck and curse cues
+    static MusicManager Music(Transform parent)
+    {
+        MusicManager m = Obj("musicManager", parent, typeof(MusicManager)).GetComponent<MusicManager>();
+        m.luckAudio = Obj("luckAudio", m.transform, typeof(PlayAudioRandomly)).GetComponent<PlayAudioRandomly>();
+        m.luckAudio.sounds = Sounds(m.luckAudio.transform, 2);
+        m.curseAudio = Obj("curseAudio", m.transform, typeof(PlayAudioRandomly)).GetComponent<PlayAudioRandomly>();
+        m.curseAudio.sounds = Sounds(m.curseAudio.transform, 2);
+        return m;
+    }
+
     // someone (or something) to talk to: tagged "dialogue" on the Item layer, with its
     // conversation, and the DialogueScript `depth` levels below (1 or 2, as the callers climb)
     static NPCdialogue Talker(string name, Transform parent, Vector3 position, int depth, params string[] convs)
