@@ -18,7 +18,7 @@ public static partial class Scenes
     public static void Ending()
     {
         Home();
-        Talker("Havalana", Obj("ending", null).transform, AptSpawn + new Vector3(-2f, 0.5f, -5f), 1, "ending");
+        Talker("Havalana", Obj("ending", null).transform, AptSpawn + new Vector3(0f, 0.5f, 6f), 1, "ending");
     }
 
     static ReferenceManager Home()

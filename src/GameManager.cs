@@ -1299,7 +1299,7 @@ public class GameManager : UnitySingletonPersistent<GameManager>
     public void KeepItem()
     {
         // mainMenu skips the capacity and state checks and stays in mainMenu afterwards.
-        if (((invItems.Count < 9 || invItems.Contains(closestItem)) && curState != GameState.walking) || curState == GameState.mainMenu)
+        if ((invItems.Count <= 9 && curState != GameState.walking) || curState == GameState.mainMenu)
         {
             itemManager.PlayUISound(6);
             goog.LogEvent("interact","keep item",closestItem.name,0);

@@ -46,17 +46,19 @@ public class DialogueShopsTests
     }
 
     [Fact]
-    public void TheLootGuardTalksFirstWhenTenGemsAreHeld()
+    public void TenGemsKeptFromTheHoardBringTheLootGuardOnTheCitysNextLoad()
     {
         Play.Run("click Button start", "wait 5");
-        for (int i = 0; i < 10; i++) G.itemManager.SpawnItem("item_blueGem", Vector3.zero, false, false, false, true);
-        G.municipalCredits = 100f;
-        G.weekDay++;
-        Play.More("wait 0.5");
+        G.intro = false;
+        G.player.position = new Vector3(-15.6f, 0f, 17.1f);
+        for (int i = 0; i < 10; i++) Play.More("press E", "click keepButton");
+        Assert.Equal(10, G.invItems.Count(t => t.name == "Blue Gem"));
+        TalkTo("Door");
+        Play.More("click dialButton1", "click dialButton1", "wait 2", "hold W 2.5", "press E", "wait 0.5", "click dialButton1", "wait 2");
+        Assert.Equal("world01", Application.loadedLevelName);
         Assert.Equal(Talking, G.curState);
         Assert.Equal("Loot Guard", G.dialName.text);
-        Assert.InRange(G.municipalCredits, 60f, 80f);
-        Assert.Empty(G.chestItems);
+        Assert.Empty(G.invItems);
     }
 
     [Fact]

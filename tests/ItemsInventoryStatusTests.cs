@@ -133,7 +133,7 @@ public class ItemsInventoryStatusTests
     }
 
     [Fact]
-    public void KeepAddsTheLuckOnceAndFindsNoRoomAtNine()
+    public void KeepAddsTheLuckOnceAndTakesATenthPastNoRoom()
     {
         Play.Run("click Button start", "wait 5");
         float luck = G.luck;
@@ -149,15 +149,13 @@ public class ItemsInventoryStatusTests
         Play.More("wait 0.1");
         Assert.Equal("no room", G.keepButtonText.text);
         G.KeepItem();
-        Assert.Equal(9, G.invItems.Count);
-        Assert.False(bottle.held);
-        // a kept item taken out of the full backpack goes back in
-        G.closestItem = coin.transform;
-        G.curState = GameManager.GameState.interacting;
-        coin.held = false;
+        Assert.Equal(10, G.invItems.Count);
+        Assert.True(bottle.held);
+        // an eleventh is refused
+        ItemInfo apple = Held("item_bruisedApple");
         G.KeepItem();
-        Assert.True(coin.held);
-        Assert.Equal(GameManager.GameState.walking, G.curState);
+        Assert.Equal(10, G.invItems.Count);
+        Assert.False(apple.held);
     }
 
     [Fact]
