@@ -146,7 +146,7 @@ public static partial class Scenes
         loot.lootObjects = Obj("lootObjects", loot.transform).transform;
         loot.lootObjects.gameObject.SetActive(false);
         loot.lootGuard = Talker("Loot Guard", loot.lootObjects, new Vector3(-28f, 0.5f, 10f), 1, "lootGuard").transform;
-        // and a hoard of ten Blue Gems in the Old Quarter, enough to bring them
+        // and a hoard of ten Blue Gems by the west walkway, enough to bring them
         for (int i = 0; i < 10; i++) Item(208, new Vector3(-16f, 0f, 16.5f + 0.1f * i));
 
         // wild trash lands around the path nodes; three items lie by the spawn point
