@@ -58,7 +58,7 @@ public static partial class Scenes
         RectTransform panel = UI("chestPanel", r.chestBackground.transform);
         Label("chestTitle", panel, "CHEST");
         RectTransform slots = UI("chestSlots", panel);
-        for (int i = 1; i <= 20; i++) Img("chestItem" + i.ToString("00"), slots);
+        for (int i = 1; i <= 20; i++) Slot("chestItem" + i.ToString("00"), slots, true);
 
         // the morning greeting; its button hands the camera back to the player
         Canvas greet = r.greetingCanvas = Obj("greetingCanvas", null, typeof(RectTransform), typeof(Canvas)).GetComponent<Canvas>();

@@ -240,7 +240,7 @@ public static partial class Scenes
         Image pack = Img("inventoryPanel", ui);
         pack.sprite = Blank("emptySlot");
         r.inventoryHandheld = Img("inventoryHandheld", pack.transform);
-        for (int i = 1; i <= 10; i++) Img("invItem" + i.ToString("00"), r.inventoryHandheld.transform).gameObject.AddComponent<Button>();
+        for (int i = 1; i <= 10; i++) Slot("invItem" + i.ToString("00"), r.inventoryHandheld.transform, false);
         r.inventoryCursor = UI("inventoryCursor", ui);
         r.itemCursor = Obj("itemCursor", null, spawn, typeof(MeshRenderer)).transform;
 
@@ -305,6 +305,14 @@ public static partial class Scenes
     static Image Img(string name, Transform parent)
     {
         return Obj(name, parent, typeof(RectTransform), typeof(Image)).GetComponent<Image>();
+    }
+
+    // a backpack or chest slot, its button wired to the slot's Choose
+    static void Slot(string name, Transform parent, bool chest)
+    {
+        InventorySlot slot = Img(name, parent).gameObject.AddComponent<InventorySlot>();
+        slot.chestSlot = chest;
+        slot.gameObject.AddComponent<Button>().onClick.AddListener(slot.Choose);
     }
 
     static Button Btn(string name, Transform parent, UnityAction onClick, string label)

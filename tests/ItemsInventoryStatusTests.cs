@@ -250,6 +250,46 @@ public class ItemsInventoryStatusTests
     }
 
     [Fact]
+    public void ABackpackSlotTakesItsItemIntoTheHandAndAtTheChestMovesItBetweenBackpackAndChest()
+    {
+        Play.Run("click Button start", "wait 5", "hold D 0.2", "press E", "click keepButton", "hold W 1", "press E", "click keepButton", "press Tab", "click invItem02");
+        Assert.Contains("item: Bruised Apple - Only a little brown on one side.", Play.More("show"));
+        Play.More("click eatButton", "press Tab", "click invItem01");
+        Assert.Equal(1, G.hasEatenToday);
+        Assert.Equal("Lucky Coin", G.closestItem.name);
+        float luck = G.luck;
+        Play.More("click keepButton");
+        Assert.Equal(luck, G.luck, 1);
+        Assert.Equal(new[] { "Lucky Coin" }, G.invItems.Select(i => i.name));
+
+        Play.Run("click Button continue", "wait 3", "click Button greeting");
+        Transform pebble = G.itemManager.SpawnItem("item_pebble", Away, false, true);
+        Play.More("hold W 1.2", "press E", "click invItem01");
+        Assert.Empty(G.invItems);
+        Assert.Equal(new[] { pebble }, G.chestItems);
+        Play.More("click chestItem01");
+        Assert.Equal(new[] { pebble }, G.invItems);
+        Assert.Empty(G.chestItems);
+    }
+
+    [Fact]
+    public void AnEmptySlotDoesNothingAndAFullBackpackRefusesAChestItem()
+    {
+        Play.Run("click Button continue", "wait 3", "click Button greeting");
+        Transform coin = G.itemManager.SpawnItem("item_goldCoin", Away, false, false, false, true);
+        G.itemManager.SpawnItem("item_pebble", Away, false, true);
+        Play.More("press Tab", "click invItem02");
+        Assert.Equal(GameManager.GameState.inventoryScreen, G.curState);
+        Play.More("press Tab", "hold W 1.2", "press E", "click invItem02", "click chestItem02");
+        Assert.Equal(new[] { coin }, G.chestItems);
+        Assert.Single(G.invItems);
+        for (int i = 0; i < 9; i++) G.itemManager.SpawnItem("item_pebble", Away, false, true);
+        Play.More("click chestItem01");
+        Assert.Equal(new[] { coin }, G.chestItems);
+        Assert.Equal(10, G.invItems.Count);
+    }
+
+    [Fact]
     public void TheHudAndTheIntroLinesShowAsThePlayerGoes()
     {
         Play.Run("click Button start", "wait 5");
