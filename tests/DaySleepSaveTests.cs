@@ -45,6 +45,16 @@ public class DaySleepSaveTests
     }
 
     [Fact]
+    public void AwayFromTheBedTheGamepadWritesNoDiaryAndEndsNoDay()
+    {
+        Home();
+        Play.More("pad Action1 1 0", "pad Action1 1 0", "pad Action3 1 0", "pad Action1 1 0", "pad Action1 1 0", "pad Action1 1 0", "pad RightBumper 1 0");
+        Assert.Equal("", Object.FindObjectOfType<diaryUI>().inputFieldText.text);
+        Assert.Empty(G.diaryEntries);
+        Assert.Equal(0, G.daysCompleted);
+    }
+
+    [Fact]
     public void BedOpensTheDiaryOnlyAfterPointFiftyFiveWithTheFoodEatenAndSleepTheSame()
     {
         Home();
