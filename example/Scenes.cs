@@ -30,22 +30,23 @@ public static partial class Scenes
         Obj("GameManager", null, typeof(GameManager));
         Obj("TrashManager", null, typeof(TrashManager));
         EventSystem events = Services();
-        MainMenu menu = Obj("mainMenu", null, typeof(RectTransform), typeof(Canvas), typeof(MainMenu)).GetComponent<MainMenu>();
-        Button start = Btn("Button start", menu.transform, menu.StartGame, "start");
-        Btn("Button continue", menu.transform, menu.Continue, "continue");
-        events.firstSelectedGameObject = start.gameObject;
-    }
-
-    // The event system, the Steam client objects and the analytics object of every scene.
-    static EventSystem Services()
-    {
-        EventSystem events = Obj("EventSystem", null, typeof(EventSystem)).GetComponent<EventSystem>();
+        // the Steam client objects, made in the first scene and kept for the whole run
         SteamScript steam = Obj("Steam", null, typeof(SteamManager), typeof(SteamScript)).GetComponent<SteamScript>();
         // the app's achievement table, as the partner site holds it; defined once per process
         foreach (SteamScript.Achievement_t a in steam.achievements)
         {
             if (!SteamUserStats.GetAchievement(a.m_eAchievementID.ToString(), out bool _)) SteamUserStats.DefineAchievement(a.m_eAchievementID.ToString(), a.m_strName, a.m_strDescription);
         }
+        MainMenu menu = Obj("mainMenu", null, typeof(RectTransform), typeof(Canvas), typeof(MainMenu)).GetComponent<MainMenu>();
+        Button start = Btn("Button start", menu.transform, menu.StartGame, "start");
+        Btn("Button continue", menu.transform, menu.Continue, "continue");
+        events.firstSelectedGameObject = start.gameObject;
+    }
+
+    // The event system and the analytics object of every scene.
+    static EventSystem Services()
+    {
+        EventSystem events = Obj("EventSystem", null, typeof(EventSystem)).GetComponent<EventSystem>();
         Obj("GAv4", null, typeof(GoogleAnalyticsV4));
         return events;
     }

@@ -133,6 +133,21 @@ public class DaySleepSaveTests
     }
 
     [Fact]
+    public void SteamStatsOfTheAuxSaveStandAfterAContinueAndAcrossADoor()
+    {
+        Home();
+        G.dirtFriend = 3;
+        G.trashBurnedTotal = 42;
+        G.SaveGame();
+        string saved = Play.SaveFolder;
+        Play.Run("wait 0.5");
+        foreach (string f in new[] { "havalana.dat", "sprense.dat" }) File.Copy(Path.Combine(saved, f), Path.Combine(Play.SaveFolder, f));
+        Play.More("click Button continue", "wait 3", "click Button greeting", "hold W 2.5", "press E", "wait 0.5", "click dialButton1", "wait 2");
+        Assert.Equal(1, G.currentLevel);
+        Assert.Equal((3, 42), (G.dirtFriend, G.trashBurnedTotal));
+    }
+
+    [Fact]
     public void ASaveHoldingAnotherTypeIsRefusedAndNothingIsLoaded()
     {
         Play.Run();
