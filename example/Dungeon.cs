@@ -29,6 +29,10 @@ public static partial class Scenes
         sp.deepNote02 = a[2];
         sp.doorSound = a[3];
         sp.skullBwa = a[4];
+        // blank notes with a length, so each ends and the next one begins
+        sp.deepNote00.clip = new AudioClip("deepNote00", 8f);
+        sp.deepNote01.clip = new AudioClip("deepNote01", 10f);
+        sp.deepNote02.clip = new AudioClip("deepNote02", 20f);
         sp.doorLight = Obj("doorLight", sewer, s + new Vector3(0f, 2.5f, 5f), typeof(Light)).GetComponent<Light>();
         sp.doorLight.intensity = 0f;
 

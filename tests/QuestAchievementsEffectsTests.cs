@@ -57,7 +57,10 @@ public class QuestAchievementsEffectsTests : IDisposable
         Assert.Equal(4, G.introStage);
         // down the sewer, the skull door, the skull: Bwah, and the apartment
         G.player.position = new Vector3(30f, 0f, -35f);
-        Play.More("wait 2", "hold W 1", "press E", "hold W 1", "press E", "wait 1");
+        Play.More("wait 13");
+        SkullPlinth plinth = G.itemManager.skullPlinth;
+        Assert.True(plinth.deepNote00.loop && plinth.deepNote00.isPlaying && !plinth.deepNote01.isPlaying); // note 01 ended, 00 loops
+        Play.More("hold W 1", "press E", "hold W 1", "press E", "wait 1");
         Assert.Equal("world02", Application.loadedLevelName);
         Assert.InRange(G.luck, -100f, -90f);
         Assert.Empty(G.invItems);
