@@ -80,9 +80,16 @@ public static class Host
                 break;
             case "click":
                 string name = string.Join(" ", w.Skip(1));
+                // only a button the player can press: active, on a shown canvas; a handler's
+                // exception is logged and the game plays on, as in the player
                 Button b = Find<Button>(name);
-                if (b == null || !b.interactable) output.WriteLine("no active button " + name);
-                else b.onClick.Invoke();
+                Canvas canvas = b == null ? null : b.GetComponentInParent<Canvas>();
+                if (b == null || !b.interactable || !b.isActiveAndEnabled || (canvas != null && !canvas.enabled)) output.WriteLine("no active button " + name);
+                else
+                {
+                    try { b.onClick.Invoke(); }
+                    catch (Exception e) { Debug.LogException(e); }
+                }
                 Engine.RunFrame(Step);
                 break;
             case "set":
@@ -185,6 +192,12 @@ public static class Host
         return sb.ToString();
     }
 
+    // a mesh is there once its builder's Start has run
+    private static string Vertices(MeshFilter f)
+    {
+        return f.mesh == null ? "-" : f.mesh.vertices.Length.ToString();
+    }
+
     private static string F(float v, string format = "F1")
     {
         return v.ToString(format, CultureInfo.InvariantCulture);
@@ -237,10 +250,10 @@ public static class Host
             "aberration " + F(main.GetComponent<VignetteAndChromaticAberration>().chromaticAberration, "F2"), "hue " + (hue.enabled ? hue.selectiveToColor.ToString() : "off"),
             "pixelate " + scale, "mirrors " + string.Concat(g.cMan.mirrorCams.Select(m => m.enabled ? "1" : "0"))
         };
-        foreach (PixelQuad x in UnityEngine.Object.FindObjectsOfType<PixelQuad>()) e.Add("pixel quad " + x.low[0].targetTexture.width + "x" + x.low[0].targetTexture.height + " scale " + x.transform.localScale);
+        foreach (PixelQuad x in UnityEngine.Object.FindObjectsOfType<PixelQuad>()) e.Add("pixel quad " + (x.low[0].targetTexture == null ? "-" : x.low[0].targetTexture.width + "x" + x.low[0].targetTexture.height) + " scale " + x.transform.localScale);
         foreach (SignFontGlitch x in UnityEngine.Object.FindObjectsOfType<SignFontGlitch>()) { Vector2 o = x.GetComponent<Text>().material.GetTextureOffset("_MainTex"); e.Add("sign offset " + F(o.x, "F4") + "/" + F(o.y, "F4")); }
         foreach (ColorFlicker x in UnityEngine.Object.FindObjectsOfType<ColorFlicker>()) e.Add("flicker " + x.GetComponent<Image>().color);
-        foreach (CombineScreens x in UnityEngine.Object.FindObjectsOfType<CombineScreens>()) e.Add("screens " + x.GetComponent<MeshFilter>().mesh.vertices.Length + "+" + x.yellowTransform.GetComponent<MeshFilter>().mesh.vertices.Length + " vertices");
+        foreach (CombineScreens x in UnityEngine.Object.FindObjectsOfType<CombineScreens>()) e.Add("screens " + Vertices(x.GetComponent<MeshFilter>()) + "+" + Vertices(x.yellowTransform.GetComponent<MeshFilter>()) + " vertices");
         foreach (SkinnedMeshRenderer x in UnityEngine.Object.FindObjectsOfType<SkinnedMeshRenderer>()) e.Add("bone bounds " + x.localBounds.center + " " + x.localBounds.size);
         foreach (CharacterSprites x in UnityEngine.Object.FindObjectsOfType<CharacterSprites>()) e.Add("sheet " + x.GetComponentInChildren<SpriteRenderer>().sprite.name);
         foreach (SpriteLayerChange x in UnityEngine.Object.FindObjectsOfType<SpriteLayerChange>()) e.Add("sprite layer " + x.gameObject.layer);
