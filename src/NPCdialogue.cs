@@ -7,7 +7,8 @@ using UnityEngine.UI;
 //A TALKER'S CONVERSATION: READS ITS <conv> FROM THE DIALOGUE MANAGER AND WALKS THE NODES AS THE PLAYER REPLIES.
 //A <conv name=".."> holds <node> elements, numbered from 0 in file order. Each node has a <prompt> and up to three
 //<reply link="n"> elements: a link of 0 or more goes to that node, a negative link leaves the conversation.
-//A node's action attribute runs when the node is shown; "weekday" and "paycheck" fill {0} and {1} in the prompt.
+//A node's action attribute runs when the node is shown; "weekday" fills {0} and "paycheck" {0} and {1} in the prompt,
+//and "tablet" shows the next node instead while the tablet is not whole.
 public class NPCdialogue : MonoBehaviour
 {
     public List<string> convNames = new List<string>();//names of the conversations this talker may have.
@@ -98,7 +99,11 @@ public class NPCdialogue : MonoBehaviour
                 //the three pieces of the quest tablet lift the curse's quest to hiring an adventurer.
                 if (gMan.questProgress == 0 && gMan.CheckItem("itemSheet_222") && gMan.CheckItem("itemSheet_223") && gMan.CheckItem("itemSheet_224"))
                     gMan.questProgress = 1;
-                a = gMan.questProgress >= 1 ? "The tablet is whole. Hire an adventurer to carry that skull." : "The tablet is not whole yet.";
+                if (gMan.questProgress < 1)
+                {
+                    GoToNode(currentNode + 1);
+                    return;
+                }
                 break;
         }
         gMan.dialText.text = string.Format(node.prompt, a, b);

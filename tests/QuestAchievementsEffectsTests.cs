@@ -80,11 +80,12 @@ public class QuestAchievementsEffectsTests : IDisposable
         G.itemManager.SpawnItem("itemSheet_222", Vector3.zero, false, true);
         G.itemManager.SpawnItem("itemSheet_223", Vector3.zero, false, true);
         Near("Orloqq");
-        Play.More("press E", "click dialButton1", "click dialButton1");
-        Assert.Equal(0, G.questProgress);
+        Play.More("press E", "click dialButton1");
+        Assert.Equal((0, "The tablet is not whole yet."), (G.questProgress, G.dialText.text));
         G.itemManager.SpawnItem("itemSheet_224", Vector3.zero, false, false, false, true);
-        Play.More("wait 0.5", "press E", "click dialButton1", "click dialButton1");
-        Assert.Equal(1, G.questProgress);
+        Play.More("click dialButton1", "wait 0.5", "press E", "click dialButton1");
+        Assert.Equal((1, "The tablet is whole. Hire an adventurer to carry that skull."), (G.questProgress, G.dialText.text));
+        Play.More("click dialButton1");
         Near("Adventurer");
         float luck = G.luck;
         Play.More("press E", "click dialButton1");
