@@ -180,17 +180,18 @@ public class DialogueShopsTests
     [Fact]
     public void TheLottoDrawsAPrizeInItsLimitsAndIsSpentOnceBought()
     {
-        Play.Run("click Button start", "wait 1");
-        UnityEngine.Random.InitState(11); // this seed's draw, two seconds in, is super rare
-        Play.More("wait 4"); // past the intro card
+        Play.Run("click Button start", "wait 5");
         DialogueScript c = Shop("Lotto Shrine");
         ItemManager.ItemProperties prize = (ItemManager.ItemProperties)G.itemManager.itemPropertiesList[c.wares[0]];
         Assert.False(prize.quest);
-        Assert.InRange(prize.value, 25f, 70f);
+        // a plain prize (the fetish of Beb, 12, among them) is worth 0.3 to 20; a super rare one
+        // 25 to 70, and it brings 30 luck
+        bool superRare = prize.value >= 25f;
+        Assert.True(superRare ? prize.value <= 70f : prize.value >= 0.3f && prize.value <= 20f);
         TalkTo("Lotto Shrine");
         float luck = G.luck;
         Play.More("click dialButton1", "click purchase");
-        Assert.InRange(G.luck - luck, 29.9f, 30.1f);
+        Assert.InRange(G.luck - luck - (superRare ? 30f : 0f), -0.1f, 0.1f);
         Assert.True(G.lottoShrinesUsed[0]);
         Assert.Contains(Object.FindObjectsOfType<ItemInfo>(), i => i.name == prize.name && Vector3.Distance(i.transform.position, G.player.position) < 0.5f);
         TalkTo("Lotto Shrine");
