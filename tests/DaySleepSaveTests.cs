@@ -48,10 +48,11 @@ public class DaySleepSaveTests
     public void AwayFromTheBedTheGamepadWritesNoDiaryAndEndsNoDay()
     {
         Home();
+        int days = G.daysCompleted;
         Play.More("pad Action1 1 0", "pad Action1 1 0", "pad Action3 1 0", "pad Action1 1 0", "pad Action1 1 0", "pad Action1 1 0", "pad RightBumper 1 0");
         Assert.Equal("", Object.FindObjectOfType<diaryUI>().inputFieldText.text);
         Assert.Empty(G.diaryEntries);
-        Assert.Equal(0, G.daysCompleted);
+        Assert.Equal(days, G.daysCompleted);
     }
 
     [Fact]
@@ -124,6 +125,7 @@ public class DaySleepSaveTests
         Play.Run();
         foreach (string f in new[] { "havalana.dat", "sprense.dat" }) File.Copy(Path.Combine(saved, f), Path.Combine(Play.SaveFolder, f));
         Play.More("click Button continue", "wait 3");
+        Assert.Equal(("world02", false, 0f), (Application.loadedLevelName, G.intro, G.timeNum)); // the next morning
         Assert.Equal(new[] { "Broken Bottle" }, G.invItems.Select(t => t.name));
         Assert.Equal(new[] { "Lucky Coin" }, G.chestItems.Select(t => t.name));
         Assert.Equal((123f, 2, true, 2, 4, 2), (G.municipalCredits, G.questProgress, G.qAata, G.questConvs[0], G.weekDay, G.containersSold));

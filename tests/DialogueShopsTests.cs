@@ -53,12 +53,14 @@ public class DialogueShopsTests
         G.player.position = new Vector3(-15.6f, 0f, 17.1f);
         for (int i = 0; i < 10; i++) Play.More("press E", "click keepButton");
         Assert.Equal(10, G.invItems.Count(t => t.name == "Blue Gem"));
+        G.itemManager.SpawnItem("item_tabletPiece1", Vector3.zero, false, false, false, true);
         TalkTo("Door");
         Play.More("click dialButton1", "click dialButton1", "wait 2", "hold W 2.5", "press E", "wait 0.5", "click dialButton1", "wait 2");
         Assert.Equal("world01", Application.loadedLevelName);
         Assert.Equal(Talking, G.curState);
         Assert.Equal("Loot Guard", G.dialName.text);
         Assert.Empty(G.invItems);
+        Assert.Equal("Tablet Piece", G.chestItems.Single().name); // quest items come back
     }
 
     [Fact]

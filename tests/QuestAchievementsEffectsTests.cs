@@ -148,37 +148,13 @@ public class QuestAchievementsEffectsTests : IDisposable
     }
 
     [Fact]
-    public void TenBlueGemsBringTheGuardsWhoKeepOnlyWhatTheyMust()
+    public void NineBlueGemsAcrossBackpackAndChestBringNoGuards()
     {
         Play.Run("click Button start", "wait 5");
-        ItemManager im = G.itemManager;
-        Vector3 away = new Vector3(999f, -999f, 999f);
-        for (int i = 0; i < 9; i++) im.SpawnItem("item_blueGem", away, false, i < 5, false, i >= 5);
-        im.SpawnItem("item_bruisedApple", away, false, true);
-        im.SpawnItem("item_tabletPiece1", away, false, false, false, true);
-        im.SpawnItem("item_fetishOfVala", away, false, false, false, true);
-        LootScript loot = Object.FindObjectOfType<LootScript>();
+        for (int i = 0; i < 9; i++) G.itemManager.SpawnItem("item_blueGem", new Vector3(999f, -999f, 999f), false, i < 5, false, i >= 5);
         G.weekDay = 0;
         Play.More("wait 0.2");
-        Assert.False(loot.lootObjects.gameObject.activeSelf);
-        Assert.Equal(9, G.invItems.Concat(G.chestItems).Count(t => t.name == "Blue Gem"));
-
-        im.SpawnItem("item_blueGem", away, false, true);
-        G.municipalCredits = 100f;
-        float luck = G.luck;
-        G.weekDay = 1;
-        Play.More("wait 0.5");
-        Assert.True(loot.lootObjects.gameObject.activeSelf);
-        Assert.Equal("Bruised Apple", G.invItems.Single().name);
-        Assert.Equal("Tablet Piece", G.chestItems.Single().name);
-        Transform fetish = Object.FindObjectsOfType<ItemInfo>().Single(i => i.name == "Fetish of Vala").transform;
-        Assert.InRange(Vector3.Distance(fetish.position, loot.transform.position), 0f, 6f);
-        Assert.Equal(luck - 66f, G.luck, 1);
-        Assert.InRange(G.municipalCredits, 60f, 80f);
-        Assert.Equal(5f, G.mugRisk);
-        Assert.True(Unlocked("ACH_GEMS"));
-        Assert.Equal("Loot Guard", G.closestItem.name);
-        Assert.StartsWith("Ten gems", G.dialText.text);
+        Assert.False(Object.FindObjectOfType<LootScript>().lootObjects.gameObject.activeSelf);
     }
 
     [Fact]

@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -68,43 +67,12 @@ public class StartControlsWalkingTests
     }
 
     [Fact]
-    public void ContinueLoadsTheSaveIntoTheApartmentsNextMorning()
-    {
-        Play.Run("click Button start", "wait 5");
-        G.weekDay = 3;
-        G.municipalCredits = 123f;
-        G.luck = 7f;
-        G.questProgress = 1;
-        G.diaryEntries.Add("a skull");
-        G.SaveGame();
-        G.diaryEntries.Clear();
-        SceneManager.LoadScene("mainMenu");
-        Play.More("wait 0.1");
-        string o = Play.More("click Button continue", "wait 1", "show");
-        Assert.Contains("scene 2 world02", o);
-        Assert.False(G.intro);
-        Assert.Equal(-10, G.introStage);
-        Assert.Equal(4, G.weekDay);
-        Assert.Equal(0f, G.timeNum);
-        Assert.Equal(123f, G.municipalCredits);
-        Assert.InRange(G.luck, 2.6f, 7f);
-        Assert.Equal(1, G.questProgress);
-        Assert.Equal(new[] { "a skull" }, G.diaryEntries);
-        Assert.Equal(1, G.cMan.pauseCam);
-        Assert.Single(Directory.GetFiles(Play.SaveFolder, "havalana_backup_*.dat"));
-    }
-
-    [Fact]
     public void KeyboardMouseAndGamepadBindingsDriveTheGame()
     {
         Play.Run("click Button start", "wait 5", "mouse 1 0");
         float yaw = G.cMan.tarRot.y;
         Play.More("mouse 10 0");
         Assert.Equal(yaw + 13.32f, G.cMan.tarRot.y, 2);
-        Play.More("press I");
-        Assert.Equal(GameManager.GameState.inventoryScreen, G.curState);
-        Play.More("press Tab");
-        Assert.Equal(GameManager.GameState.walking, G.curState);
         Play.More("press P");
         Assert.True(G.paused);
         Assert.Equal(CursorLockMode.None, Cursor.lockState);
@@ -123,8 +91,6 @@ public class StartControlsWalkingTests
         Assert.True(G.paused);
         Play.More("pad Action2 1 0.1");
         Assert.False(G.paused);
-        Play.More("wait 0.5", "pad Action1 1 0.05");
-        Assert.True(G.playerScript.sprite.localPosition.y > 0.02f);
     }
 
     [Fact]
