@@ -23,7 +23,7 @@ namespace InControl
 
         protected PlayerAction CreatePlayerAction(string name)
         {
-            PlayerAction action = new PlayerAction(name);
+            PlayerAction action = new PlayerAction();
             actions.Add(action);
             return action;
         }
@@ -55,16 +55,10 @@ namespace InControl
 
     public class PlayerAction
     {
-        public readonly string Name;
         private readonly List<Key> keys = new List<Key>();
         private readonly List<Mouse> mouseDirections = new List<Mouse>();
         private readonly List<InputControlType> controls = new List<InputControlType>();
         private bool wasPressedLastFrame;
-
-        internal PlayerAction(string name)
-        {
-            Name = name;
-        }
 
         // the strongest of the bound inputs this frame, 0 when none is active
         public float Value { get; private set; }

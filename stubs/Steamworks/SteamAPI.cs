@@ -25,11 +25,6 @@ namespace Steamworks
             }
         }
 
-        public static void Shutdown()
-        {
-            pending.Clear();
-        }
-
         internal static void Post<T>(T callback)
         {
             pending.Enqueue(() => Callback<T>.Dispatch(callback));

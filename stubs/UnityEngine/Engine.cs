@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's player loop (UnityEngine): scenes built by the host in build
-// order, the frame loop in Unity's order, coroutines, Invoke, end-of-frame Destroy and scene loads,
+// order, the frame loop in Unity's order, coroutines, end-of-frame Destroy and scene loads,
 // and the engine's static services (Time, Application, Screen, Cursor, Debug, Resources).
 using System;
 using System.Collections;
@@ -21,24 +21,13 @@ namespace UnityEngine
         private static readonly HashSet<MonoBehaviour> started = new HashSet<MonoBehaviour>();
         private static readonly List<Coroutine> coroutines = new List<Coroutine>();
         private static readonly List<KeyValuePair<Object, float>> doomed = new List<KeyValuePair<Object, float>>();
-        private static readonly List<Invocation> invokes = new List<Invocation>();
         private static int pendingLevel = -1;
         private static bool building;
         private static float fixedTime;
 
-        private class Invocation
-        {
-            public MonoBehaviour owner;
-            public string method;
-            public float time;
-            public float repeat;
-        }
-
         // host: the scenes in build order, each built from code
         public static void AddScene(string name, Action build) { scenes.Add(new KeyValuePair<string, Action>(name, build)); }
         public static int SceneIndex(string name) { return scenes.FindIndex(s => s.Key == name); }
-        public static string SceneName(int index) { return index >= 0 && index < scenes.Count ? scenes[index].Key : ""; }
-        public static int SceneCount { get { return scenes.Count; } }
 
         // host: loads the first scene at once, as the player does on start
         public static void Start()
@@ -54,7 +43,6 @@ namespace UnityEngine
             scenes.Clear();
             coroutines.Clear();
             doomed.Clear();
-            invokes.Clear();
             pendingLevel = -1;
             fixedTime = 0f;
             Time.time = Time.unscaledTime = Time.timeSinceLevelLoad = 0f;
@@ -65,7 +53,6 @@ namespace UnityEngine
         // host: runs one frame of dt seconds
         public static void RunFrame(float dt)
         {
-            Time.unscaledDeltaTime = dt;
             Time.unscaledTime += dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
@@ -91,7 +78,6 @@ namespace UnityEngine
                 Time.deltaTime = frameDelta;
             }
             Broadcast("Update");
-            RunInvokes();
             RunCoroutines(false);
             Broadcast("LateUpdate");
             RunCoroutines(true);
@@ -202,7 +188,7 @@ namespace UnityEngine
             {
                 Call(b, "OnDisable", null);
             }
-            if (!active) StopCoroutines(b, null);
+            if (!active) StopCoroutines(b);
         }
 
         internal static void ScheduleDestroy(Object obj, float t) { doomed.Add(new KeyValuePair<Object, float>(obj, Time.time + t)); }
@@ -227,8 +213,7 @@ namespace UnityEngine
                 if (live.Remove(b)) Call(b, "OnDisable", null);
                 if (awoken.Remove(b)) Call(b, "OnDestroy", null);
                 started.Remove(b);
-                StopCoroutines(b, null);
-                CancelInvoke(b, null);
+                StopCoroutines(b);
             }
             if (comp != null && comp.gameObject != null && !(comp is Transform)) comp.gameObject.components.Remove(comp);
             obj.destroyed = true;
@@ -283,17 +268,13 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, object which)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine co in coroutines.ToArray())
             {
                 if (co.owner != owner) continue;
-                string name = which as string;
-                if (which == null || co == which || (name != null && co.stack.Last().GetType().Name.Contains("<" + name + ">")))
-                {
-                    co.stopped = true;
-                    coroutines.Remove(co);
-                }
+                co.stopped = true;
+                coroutines.Remove(co);
             }
         }
 
@@ -349,47 +330,14 @@ namespace UnityEngine
                 if (ready) Step(co);
             }
         }
-
-        internal static void Invoke(MonoBehaviour owner, string method, float time, float repeat)
-        {
-            invokes.Add(new Invocation { owner = owner, method = method, time = Time.time + time, repeat = repeat });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Any(i => i.owner == owner && i.method == method);
-        }
-
-        private static void RunInvokes()
-        {
-            foreach (Invocation i in invokes.ToArray())
-            {
-                if (i.time > Time.time || !invokes.Contains(i)) continue;
-                if (i.repeat > 0f) i.time += i.repeat;
-                else invokes.Remove(i);
-                if (i.owner == null)
-                {
-                    invokes.Remove(i);
-                    continue;
-                }
-                if (i.owner.isActiveAndEnabled || i.repeat <= 0f) Call(i.owner, i.method, null);
-            }
-        }
     }
 
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
         public static float timeSinceLevelLoad { get; internal set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static int frameCount { get; internal set; }
         public static float timeScale = 1f;
         public static float fixedDeltaTime = 0.02f;
@@ -401,8 +349,6 @@ namespace UnityEngine
         public static int targetFrameRate = -1;
         public static int loadedLevel { get; internal set; }
         public static string loadedLevelName { get; internal set; }
-        public static bool isEditor { get { return false; } }
-        public static bool isPlaying { get { return true; } }
         public static bool quitRequested { get; private set; }
         public static void Quit() { quitRequested = true; }
         public static void LoadLevel(int index) { Engine.LoadLevel(index); }
@@ -413,7 +359,6 @@ namespace UnityEngine
     {
         public static int width = 1280;
         public static int height = 720;
-        public static bool fullScreen;
     }
 
     public enum CursorLockMode { None = 0, Locked = 1, Confined = 2 }
@@ -430,8 +375,6 @@ namespace UnityEngine
         public static void LogWarning(object message) { Console.WriteLine(message); }
         public static void LogError(object message) { Console.WriteLine(message); }
         public static void LogException(Exception exception) { Console.WriteLine(exception); }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }
 
     public static class Resources
@@ -462,26 +405,12 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Class)]
     public class ExecuteInEditModeAttribute : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class SerializeField : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class HideInInspector : Attribute { }
 }
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public int buildIndex { get; internal set; }
-        public string name { get; internal set; }
-    }
-
     public static class SceneManager
     {
         public static void LoadScene(string sceneName) { Engine.LoadLevel(Engine.SceneIndex(sceneName)); }
-        public static void LoadScene(int sceneBuildIndex) { Engine.LoadLevel(sceneBuildIndex); }
-        public static Scene GetActiveScene() { return new Scene { buildIndex = Application.loadedLevel, name = Application.loadedLevelName }; }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's input (UnityEngine.Input and KeyCode): key, mouse button and
-// axis state that the host sets before each frame, with down/up edges computed per frame.
+// axis state that the host sets before each frame, with down edges computed per frame.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -21,7 +21,6 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> heldLastFrame = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
         private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
         // host: holds or releases a key (mouse buttons are Mouse0-2)
@@ -36,15 +35,12 @@ namespace UnityEngine
         {
             axes["Mouse X"] = dx;
             axes["Mouse Y"] = dy;
-            mousePosition += new Vector3(dx, dy, 0f);
         }
 
         internal static void BeginFrame()
         {
             down.Clear();
-            up.Clear();
             down.UnionWith(held.Except(heldLastFrame));
-            up.UnionWith(heldLastFrame.Except(held));
         }
 
         internal static void EndFrame()
@@ -55,15 +51,11 @@ namespace UnityEngine
             axes.Remove("Mouse Y");
         }
 
-        public static Vector3 mousePosition;
         public static bool anyKey { get { return held.Count > 0; } }
         public static bool anyKeyDown { get { return down.Count > 0; } }
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 
         // the default axes of a new project: keys and arrows for Horizontal/Vertical, mouse deltas
         public static float GetAxisRaw(string axisName)

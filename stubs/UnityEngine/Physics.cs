@@ -12,29 +12,14 @@ namespace UnityEngine
         // the project's layer names; the host fills the project's own from its settings table
         public static readonly string[] layerNames = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
             "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "" };
-        public int value;
         public static int NameToLayer(string layerName) { return Array.IndexOf(layerNames, layerName); }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? layerNames[layer] : ""; }
-        public static int GetMask(params string[] names) { return names.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | 1 << l); }
-        public static implicit operator int(LayerMask mask) { return mask.value; }
-        public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
     }
 
     public struct RaycastHit
     {
         public Vector3 point;
         public Vector3 normal;
-        public float distance;
         public Collider collider;
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
-    }
-
-    public struct Ray
-    {
-        public Vector3 origin;
-        public Vector3 direction;
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-        public Vector3 GetPoint(float distance) { return origin + direction * distance; }
     }
 
     public class Collider : Component
@@ -42,7 +27,6 @@ namespace UnityEngine
         private bool isEnabled = true;
         public bool enabled { get { return isEnabled; } set { isEnabled = value; } }
         public bool isTrigger;
-        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 
         // the point of the collider nearest to p, in world space
         internal virtual Vector3 ClosestPoint(Vector3 p) { return transform.position; }
@@ -136,31 +120,11 @@ namespace UnityEngine
         }
     }
 
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center = Vector3.zero;
-        public float radius = 0.5f;
-        public float height = 2f;
-
-        internal override Vector3 ClosestPoint(Vector3 p)
-        {
-            Vector3 local = transform.InverseTransformPoint(p) - center;
-            float half = Mathf.Max(0f, height * 0.5f - radius);
-            Vector3 axisPoint = new Vector3(0f, Mathf.Clamp(local.y, -half, half), 0f);
-            Vector3 d = local - axisPoint;
-            Vector3 nearest = d.magnitude <= radius ? local : axisPoint + d.normalized * radius;
-            return transform.TransformPoint(nearest + center);
-        }
-    }
-
-    public class MeshCollider : Collider { }
-
     public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
 
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public Vector3 angularVelocity;
         public float mass = 1f;
         public float drag;
         public bool useGravity = true;
@@ -168,11 +132,6 @@ namespace UnityEngine
         public bool freezeRotation;
         private Vector3 force;
 
-        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-        public void MovePosition(Vector3 position) { transform.position = position; }
-        public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
-        public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
         public void AddForce(Vector3 f, ForceMode mode)
         {
             switch (mode)
@@ -185,7 +144,6 @@ namespace UnityEngine
         }
 
         public void AddRelativeForce(Vector3 f) { AddForce(transform.TransformDirection(f), ForceMode.Force); }
-        public void AddRelativeForce(Vector3 f, ForceMode mode) { AddForce(transform.TransformDirection(f), mode); }
 
         internal void Integrate(float dt)
         {
@@ -204,8 +162,6 @@ namespace UnityEngine
     public static class Physics
     {
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
-        public const int DefaultRaycastLayers = ~4;
-        public const int AllLayers = ~0;
 
         internal static void Step(float dt)
         {
@@ -217,7 +173,6 @@ namespace UnityEngine
             return Object.FindObjectsOfType<Collider>().Where(c => c.enabled && (layerMask & 1 << c.gameObject.layer) != 0);
         }
 
-        public static Collider[] OverlapSphere(Vector3 position, float radius) { return OverlapSphere(position, radius, AllLayers); }
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
         {
             return Colliders(layerMask).Where(c => (c.ClosestPoint(position) - position).sqrMagnitude <= radius * radius).ToArray();
@@ -236,18 +191,12 @@ namespace UnityEngine
                 if (t >= 0f && t <= maxDistance && t < best)
                 {
                     best = t;
-                    hitInfo = new RaycastHit { point = origin + dir * t, normal = normal, distance = t, collider = c };
+                    hitInfo = new RaycastHit { point = origin + dir * t, normal = normal, collider = c };
                 }
             }
             return hitInfo.collider != null;
         }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { return Raycast(origin, direction, out hitInfo, maxDistance, DefaultRaycastLayers); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) { RaycastHit hit; return Raycast(origin, direction, out hit, maxDistance, layerMask); }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask); }
 
         public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask) { return Raycast(start, end - start, out hitInfo, (end - start).magnitude, layerMask); }
-        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo) { return Linecast(start, end, out hitInfo, DefaultRaycastLayers); }
-        public static bool Linecast(Vector3 start, Vector3 end, int layerMask) { RaycastHit hit; return Linecast(start, end, out hit, layerMask); }
-        public static bool Linecast(Vector3 start, Vector3 end) { RaycastHit hit; return Linecast(start, end, out hit, DefaultRaycastLayers); }
     }
 }

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine's rendering and animation (UnityEngine, UnityEngine.Rendering):
 // cameras, lights, renderers, materials, meshes, textures, sprites, render and quality settings,
 // the Animator and text assets. There is no renderer: these are holders that keep what they are
-// given, and only mesh combining and the camera's aspect are worked out from their inputs.
+// given (the Animator takes its calls and keeps nothing), and only mesh combining and the
+// camera's aspect are worked out from their inputs.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -130,7 +131,6 @@ namespace UnityEngine
         // a colour never set reads as the usual shader default, white
         public Color GetColor(string name) { return Get(name, Color.white); }
         public void SetTexture(string name, Texture value) { properties[name] = value; }
-        public Texture GetTexture(string name) { return Get<Texture>(name, null); }
         public void SetTextureOffset(string name, Vector2 value) { properties[name + "_ST_offset"] = value; }
         public Vector2 GetTextureOffset(string name) { return Get(name + "_ST_offset", Vector2.zero); }
     }
@@ -217,13 +217,8 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        private readonly Dictionary<string, bool> parameters = new Dictionary<string, bool>();
-        // stand-in: the state last started by Play
-        public string playingState { get; private set; }
-
-        public void SetBool(string name, bool value) { parameters[name] = value; }
-        public bool GetBool(string name) { bool v; return parameters.TryGetValue(name, out v) && v; }
-        public void Play(string stateName) { playingState = stateName; }
+        public void SetBool(string name, bool value) { }
+        public void Play(string stateName) { }
     }
 }
 
