@@ -256,7 +256,7 @@ public class ItemsInventoryStatusTests
         Assert.Equal("Lucky Coin", G.closestItem.name);
         float luck = G.luck;
         Play.More("click keepButton");
-        Assert.Equal(luck, G.luck, 1);
+        Assert.InRange(G.luck - luck, -0.1f, 0.1f); // no second gain (the coin's is 3.3)
         Assert.Equal(new[] { "Lucky Coin" }, G.invItems.Select(i => i.name));
 
         Play.Run("click Button continue", "wait 3", "click Button greeting");
