@@ -191,9 +191,9 @@ public class DialogueScript : MonoBehaviour
 		}
 		else
 		{
-			// sellIndex is rebuilt on every call. sellableItems is cleared only in Leave, so each
-			// call appends to it again.
+			// sellIndex and sellableItems are rebuilt on every call.
 			sellIndex.Clear();
+			sellableItems.Clear();
 			//if this is a trader store, display item names, flavor texts, appearances, and sell buttons in the BuyItem UI. 
 			int num = 0;
 			foreach (Transform i in gMan.invItems)
@@ -223,7 +223,7 @@ public class DialogueScript : MonoBehaviour
 			num = 0;
 			foreach(RectTransform rt in gMan.buyItemUI.sellItems)
 			{
-				if(wares.Count > num)
+				if(wares.Count > num && warePrototypes.Count > num)
 				{
 					// Each sellItems row shares its index with wares, warePrototypes and curCosts.
 					ItemInfo item = warePrototypes[num].GetComponent<ItemInfo>();
@@ -270,7 +270,7 @@ public class DialogueScript : MonoBehaviour
 		if(shop && warePrototypes.Count == 0 && wares.Count > 0)
 		{
 			StartCoroutine(CreatePrototype());
-			return true;
+			return warePrototypes.Count > 0;
 		}
 		return false;
 	}
@@ -311,17 +311,17 @@ public class DialogueScript : MonoBehaviour
 			int num = 0;
 			foreach(Transform item in counterItems)
 			{
-				if(num < wares.Count)
+				if(num < warePrototypes.Count)
 				{
 					item.GetComponent<SpriteRenderer>().sprite = warePrototypes[num].GetComponent<SpriteRenderer>().sprite;
 				}
 				else
 				{
 
-					// Counter items beyond the ware count show a random ware 70% of the time and
-					// are hidden otherwise. The integer Range excludes wares.Count.
+					// Counter items beyond the prototype count show a random ware 70% of the time
+					// and are hidden otherwise. The integer Range excludes warePrototypes.Count.
 					if(UnityEngine.Random.Range(0f,1f) > 0.3f)
-						item.GetComponent<SpriteRenderer>().sprite = warePrototypes[UnityEngine.Random.Range(0,wares.Count)].GetComponent<SpriteRenderer>().sprite;
+						item.GetComponent<SpriteRenderer>().sprite = warePrototypes[UnityEngine.Random.Range(0,warePrototypes.Count)].GetComponent<SpriteRenderer>().sprite;
 					else
 						item.gameObject.SetActive(false);
 				}
@@ -458,8 +458,8 @@ public class DialogueScript : MonoBehaviour
 				ChangeCost();
 				UpdateDisplayButtons();
 				
-				// Checked after the refresh above, so the count includes the entries it appended.
-				if(sellableItems.Count <= 1)
+				// Checked after the refresh above, so it counts the items still to sell.
+				if(sellableItems.Count == 0)
 				{
 					Leave();
 				}

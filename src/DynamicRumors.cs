@@ -44,7 +44,7 @@ public class DynamicRumors : MonoBehaviour
             {
                 int k = convLists[i].cRumors.Count - 1;
 
-                for (int j = 0; j < convLists[i].cRumors.Count; j++)
+                for (int j = 0; j < k; j++)
                 {
                     string s = convLists[i].cRumors[j];
                     if (gMan.rumorsUsed.Contains(s))

@@ -7,9 +7,8 @@ public class FuckinSylaroWantsAGoddamnJumpButton : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        // Rest height is the parent's origin, so the object must sit at local zero to land back
-        // correctly.
-        startPos = Vector3.zero;
+        // The object rests and lands where it was placed under its parent.
+        startPos = transform.localPosition;
     }
 
     // Update is called once per frame

@@ -79,7 +79,7 @@ public class GameManager : UnitySingletonPersistent<GameManager>
     public Transform closestItem;
     public Transform itemCursor;
     private float distToClosestItem;
-    public float municipalCredits = UnityEngine.Random.Range(80f, 110f);
+    public float municipalCredits;
     public bool hasLeftHomeToday = true;
     private bool hasBeenPaidToday = true;
     public float minDailyFood = 1f;
@@ -624,7 +624,13 @@ public class GameManager : UnitySingletonPersistent<GameManager>
             BinaryFormatter bf = new BinaryFormatter();
             bf.Binder = new SaveDataBinder();
             FileStream file = File.Open(Application.persistentDataPath + "/havalana.dat", FileMode.Open);
-            SaveData save = (SaveData) bf.Deserialize(file);
+            // A file that fails to load is closed all the same, so a later save can replace it.
+            SaveData save;
+            try {
+                save = (SaveData) bf.Deserialize(file);
+            } finally {
+                file.Close();
+            }
             int i = 0;
             // Chest names are spawned before inventory names, in the same order SaveGame wrote
             // them. Items are placed far off-map at (999, −999, 999) until they are shown.
@@ -661,7 +667,12 @@ public class GameManager : UnitySingletonPersistent<GameManager>
                 bf = new BinaryFormatter();
                 bf.Binder = new SaveDataBinder();
                 file = File.Open(Application.persistentDataPath + "/sprense.dat", FileMode.Open);
-                AuxSaveData saveAux = (AuxSaveData) bf.Deserialize(file);
+                AuxSaveData saveAux;
+                try {
+                    saveAux = (AuxSaveData) bf.Deserialize(file);
+                } finally {
+                    file.Close();
+                }
                 containersSold = saveAux.containersSold;
                 // When daysPlayed is null, the remaining aux fields keep their current values.
                 // containersSold is still read.
@@ -709,6 +720,7 @@ public class GameManager : UnitySingletonPersistent<GameManager>
     {
         Application.targetFrameRate = 60;
         currentLevel = 0;
+        municipalCredits = UnityEngine.Random.Range(80f, 110f);
         gameObject.name = " GameManager";
         Debug.Log("started fixed game!");
     }
@@ -919,7 +931,7 @@ public class GameManager : UnitySingletonPersistent<GameManager>
                 // The streak grows only when the last recorded day is yesterday. The same day adds
                 // nothing, and any other gap restarts the streak at today. This runs every frame
                 // once 10 minutes have passed today.
-                if (daysPlayed[daysPlayed.Count - 1] == dateNow - 1 || (daysPlayed[daysPlayed.Count - 1] == 364 && dateNow == 0) ) {
+                if (daysPlayed[daysPlayed.Count - 1] == dateNow - 1 || (daysPlayed[daysPlayed.Count - 1] == DateTime.Now.AddDays(-1).DayOfYear && dateNow == 1) ) {
                     daysPlayed.Add(dateNow);
                 } else if (daysPlayed[daysPlayed.Count - 1] != dateNow) {
                     daysPlayed.Clear();
@@ -1299,7 +1311,7 @@ public class GameManager : UnitySingletonPersistent<GameManager>
     public void KeepItem()
     {
         // mainMenu skips the capacity and state checks and stays in mainMenu afterwards.
-        if ((invItems.Count <= 9 && curState != GameState.walking) || curState == GameState.mainMenu)
+        if (((invItems.Count < 9 || invItems.Contains(closestItem)) && curState != GameState.walking) || curState == GameState.mainMenu)
         {
             itemManager.PlayUISound(6);
             goog.LogEvent("interact","keep item",closestItem.name,0);

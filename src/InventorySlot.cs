@@ -29,7 +29,7 @@ public class InventorySlot : MonoBehaviour
             EventSystem.current.SetSelectedGameObject(g.dropButton.gameObject);
         } else if (g.curState == GameManager.GameState.interacting && g.closestItem != null && g.closestItem.tag == "chest") {
             // The backpack takes an item back by KeepItem's rule; the chest while a slot is free.
-            bool room = chestSlot ? g.invItems.Count <= 9 : g.chestItems.Count < g.chestBackground.transform.GetChild(0).GetChild(1).childCount;
+            bool room = chestSlot ? g.invItems.Count < 9 : g.chestItems.Count < g.chestBackground.transform.GetChild(0).GetChild(1).childCount;
             if (room) {
                 items.RemoveAt(i);
                 (chestSlot ? g.invItems : g.chestItems).Add(item);

@@ -53,7 +53,7 @@ public class LottoShrine : ScriptableDialogue
                     {
                         do
                         {
-                            index = UnityEngine.Random.Range(0, TrashManager.Instance.items.Count - 1);
+                            index = UnityEngine.Random.Range(0, TrashManager.Instance.items.Count);
                         } while (itemsInUse.Contains(index));
 
                         filename = ((ItemManager.ItemProperties)GameManager.Instance.itemManager.itemPropertiesList[GameManager.Instance.itemManager.itemTableKeys[index]]).filename;

@@ -61,6 +61,10 @@ public class MouseLook : MonoBehaviour {
         {
             smoothSpeed = 1.6f;
         }
+        else
+        {
+            smoothSpeed = 5;
+        }
         if ((!GameManager.Instance.firstPerson && !GameManager.Instance.cinematic))
         {
             // Outside first person and cinematics, the base rotation keeps following the

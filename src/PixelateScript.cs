@@ -5,6 +5,7 @@ public class PixelateScript : MonoBehaviour {
 	private int scale;
     public Shader s;
     public int overrideScale = -99;
+    Material mat;
 
 	void Update(){
 		if (overrideScale == -99) {
@@ -34,7 +35,7 @@ public class PixelateScript : MonoBehaviour {
 	}
 
 	public void OnRenderImage(RenderTexture src, RenderTexture dest) {
-        Material mat = new Material(s);
+        if (mat == null) mat = new Material(s);
         // Screen.width/scale is integer division, so CeilToInt gets a whole number already; at
         // 1920 wide scale is 4, giving 480 pixels.
         RenderTexture r = RenderTexture.GetTemporary(Mathf.CeilToInt (Screen.width/scale), Mathf.CeilToInt(Screen.height/scale));

@@ -24,10 +24,10 @@ public class PsychedelicHueShift : MonoBehaviour {
 					cc.enabled = true;
 
 					s = Mathf.Sin (Time.time * 0.06f) + 0.4f;
-					// Hue moves at a speed that swings with a slow sine, and %= keeps it within 0
-					// to 1.
+					// Hue moves at a speed that swings with a slow sine, below zero too, and
+					// Repeat keeps it within 0 to 1.
 					c.h += Time.deltaTime * s * 0.2f;
-					c.h %= 1;
+					c.h = Mathf.Repeat (c.h, 1);
 					c.b = 0.3f;
 					c.s = 0.6f;
 					cc.selectiveToColor = c.ToColor ();

@@ -23,9 +23,10 @@ public class SignFontGlitch : MonoBehaviour {
 	}
 	
 	void Update () {
-		// Gender signs only advance while genderDeath < 100. After that the timer is pinned at
-		// p-0.1, which lands in the p/1.3 branch, so the offset eases back to 0 and stays there.
-		if(gender && GameManager.Instance.genderDeath < 100) {
+		// Other signs always advance; gender signs only while genderDeath < 100. After that the
+		// timer is pinned at p-0.1, which lands in the p/1.3 branch, so the offset eases back to 0
+		// and stays there.
+		if(!gender || GameManager.Instance.genderDeath < 100) {
 			timer += Time.deltaTime;
 		} else if(gender) {
 			timer = p - 0.1f;

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -46,13 +47,14 @@ public class DialogueShopsTests
     }
 
     [Fact]
-    public void TenGemsKeptFromTheHoardBringTheLootGuardOnTheCitysNextLoad()
+    public void TenGemsFromTheHoardInBackpackAndChestBringTheLootGuardOnTheCitysNextLoad()
     {
         Play.Run("click Button start", "wait 5");
         G.intro = false;
         G.player.position = new Vector3(-15.6f, 0f, 17.1f);
-        for (int i = 0; i < 10; i++) Play.More("press E", "click keepButton");
-        Assert.Equal(10, G.invItems.Count(t => t.name == "Blue Gem"));
+        for (int i = 0; i < 9; i++) Play.More("press E", "click keepButton");
+        Assert.Equal(9, G.invItems.Count(t => t.name == "Blue Gem"));
+        G.itemManager.SpawnItem("item_blueGem", Vector3.zero, false, false, false, true);
         G.itemManager.SpawnItem("item_tabletPiece1", Vector3.zero, false, false, false, true);
         TalkTo("Door");
         Play.More("click dialButton1", "click dialButton1", "wait 2", "hold W 2.5", "press E", "wait 0.5", "click dialButton1", "wait 2");
@@ -120,6 +122,21 @@ public class DialogueShopsTests
         fish.Buy(0);
         Assert.Equal(0f, G.municipalCredits);
         Assert.Equal(GameManager.GameState.walking, G.curState);
+
+        // a counter waits for the item manager, then shows the first ware
+        Transform counter = new GameObject("counter", typeof(SpriteRenderer)).transform;
+        orla.counterItems.Add(counter);
+        orla.ClearProto();
+        ItemManager items = G.itemManager;
+        G.itemManager = null;
+        StringWriter log = new StringWriter();
+        TextWriter was = System.Console.Out;
+        System.Console.SetOut(log);
+        try { Play.More("wait 0.1"); } finally { System.Console.SetOut(was); }
+        Assert.DoesNotContain("OutOfRange", log.ToString());
+        G.itemManager = items;
+        Play.More("wait 0.1");
+        Assert.Equal(G.itemManager.SpawnItem(orla.wares[0], Vector3.zero, false).GetComponent<SpriteRenderer>().sprite.name, counter.GetComponent<SpriteRenderer>().sprite.name);
     }
 
     [Fact]
@@ -152,18 +169,20 @@ public class DialogueShopsTests
         Play.Run("click Button start", "wait 5");
         foreach (string f in new[] { "item_pebble", "item_bruisedApple", "item_brokenBottle" }) G.itemManager.SpawnItem(f, Vector3.zero, false, true);
         DialogueScript dirt = Shop("Dirt Girl");
+        dirt.wares.Add(string.Empty); // an empty entry gets no prototype and no row
         TalkTo("Dirt Girl");
         Play.More("click dialButton1");
         float credits = G.municipalCredits, pebble = dirt.curCosts[0];
         Play.More("click sellSlot0");
         Assert.Equal(credits + pebble, G.municipalCredits, 3);
         Assert.Equal(new[] { "Bruised Apple", "Broken Bottle" }, G.invItems.Select(i => i.name));
+        Assert.Equal(Talking, G.curState);
         Play.More("click sellSlot0"); // the rebuilt list points at the bottle, now second
         Assert.Equal(new[] { "Bruised Apple" }, G.invItems.Select(i => i.name));
         Assert.Equal(2, G.dirtFriend);
+        Assert.Equal(GameManager.GameState.walking, G.curState); // nothing left to sell
 
         G.itemManager.SpawnItem("item_goldCoin", Vector3.zero, false, true);
-        Play.More("click dialButton2");
         TalkTo("Shifty Sallamot");
         Play.More("click dialButton1", "click sellSlot0");
         Assert.Contains(G.steamSc.achievements, a => a.m_bAchieved && a.m_eAchievementID.ToString() == "ACH_SHIFTY");

@@ -130,7 +130,7 @@ public class ItemsInventoryStatusTests
     }
 
     [Fact]
-    public void KeepAddsTheLuckOnceAndTakesATenthPastNoRoom()
+    public void KeepAddsTheLuckOnceAndAFullBackpackTakesNoTenth()
     {
         Play.Run("click Button start", "wait 5");
         float luck = G.luck;
@@ -146,13 +146,14 @@ public class ItemsInventoryStatusTests
         Play.More("wait 0.1");
         Assert.Equal("no room", G.keepButtonText.text);
         G.KeepItem();
-        Assert.Equal(10, G.invItems.Count);
-        Assert.True(bottle.held);
-        // an eleventh is refused
-        ItemInfo apple = Held("item_bruisedApple");
+        Assert.Equal(9, G.invItems.Count);
+        Assert.False(bottle.held);
+        Assert.Equal(GameManager.GameState.interacting, G.curState);
+        // an item taken out of the full backpack goes back in
+        G.closestItem = coin.transform;
         G.KeepItem();
-        Assert.Equal(10, G.invItems.Count);
-        Assert.False(apple.held);
+        Assert.Equal(9, G.invItems.Count);
+        Assert.Equal(GameManager.GameState.walking, G.curState);
     }
 
     [Fact]
@@ -280,10 +281,10 @@ public class ItemsInventoryStatusTests
         Play.More("press Tab", "hold W 1.2", "press E", "click invItem02", "click chestItem02");
         Assert.Equal(new[] { coin }, G.chestItems);
         Assert.Single(G.invItems);
-        for (int i = 0; i < 9; i++) G.itemManager.SpawnItem("item_pebble", Away, false, true);
+        for (int i = 0; i < 8; i++) G.itemManager.SpawnItem("item_pebble", Away, false, true);
         Play.More("click chestItem01");
         Assert.Equal(new[] { coin }, G.chestItems);
-        Assert.Equal(10, G.invItems.Count);
+        Assert.Equal(9, G.invItems.Count);
     }
 
     [Fact]

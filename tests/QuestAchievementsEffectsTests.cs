@@ -221,6 +221,7 @@ public class QuestAchievementsEffectsTests : IDisposable
     public void EffectsFollowTheCameraTheItemPanelAndTheScreen()
     {
         Play.Run("click Button start", "wait 5");
+        Text plainSign = new GameObject("shopSign", typeof(Text), typeof(SignFontGlitch)).GetComponent<Text>();
         Transform main = G.cMan.pixelateScr.transform;
         Blur blur = G.cMan.cameras[0].GetComponent<Blur>();
         FieldInfo scale = typeof(PixelateScript).GetField("scale", BindingFlags.NonPublic | BindingFlags.Instance);
@@ -251,6 +252,8 @@ public class QuestAchievementsEffectsTests : IDisposable
         Assert.Equal(Mathf.Sin(Time.time * 0.3f) * 11f, main.GetComponent<Vortex>().angle, 3); // the swirl's cap below 29
         Assert.Equal(0.9f, G.cMan.cameras[0].GetComponent<NoiseAndGrain>().intensityMultiplier, 2);
         Assert.InRange(main.GetComponent<ContrastEnhance>().intensity, 5f, 6f);
-        Assert.NotEqual(Vector2.zero, Object.FindObjectOfType<SignFontGlitch>().GetComponent<Text>().material.GetTextureOffset("_MainTex"));
+        Assert.NotEqual(Vector2.zero, Host.Find<Text>("signText").material.GetTextureOffset("_MainTex"));
+        Play.More("wait 6"); // a plain sign glitches once in 9 to 21 s
+        Assert.NotEqual(Vector2.zero, plainSign.material.GetTextureOffset("_MainTex"));
     }
 }

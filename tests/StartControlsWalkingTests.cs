@@ -35,6 +35,7 @@ public class StartControlsWalkingTests
         Assert.Equal(0.4f, G.timeNum);
         Assert.Equal("Walk with W A S D. Press E next to trash to pick it up.", G.status);
         Assert.Equal(GameManager.GameState.walking, G.curState);
+        Assert.InRange(G.municipalCredits, 80f, 110f);
         // the card holds the player, then lets go
         Play.More("hold W 1");
         Near(Scenes.CitySpawn, G.player.position, 0.2f);
@@ -241,6 +242,12 @@ public class StartControlsWalkingTests
         Play.More("mouse 5 0", "mouse 5 0", "mouse 0 5", "wait 0.5");
         Assert.Equal(20f, G.player.eulerAngles.y, 1);
         Assert.InRange(G.cMan.fpTarget.localEulerAngles.x, 340f, 355f);
+        // after a cinematic the look follows as fast as before it
+        G.cinematic = true;
+        Play.More("wait 0.1");
+        G.cinematic = false;
+        Play.More("mouse 0 5", "wait 0.5");
+        Assert.InRange(G.cMan.fpTarget.localEulerAngles.x, 340f, 342f);
         Vector3 p = G.player.position;
         Play.More("hold W 1");
         Vector3 step = G.player.position - p;

@@ -371,10 +371,17 @@ namespace UnityEngine
     public static class Random
     {
         private static System.Random rng = new System.Random();
+        internal static bool refused;
         public static void InitState(int seed) { rng = new System.Random(seed); }
-        // float range is inclusive, int range excludes max
-        public static float Range(float min, float max) { return min + (max - min) * (float)rng.NextDouble(); }
-        public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
+        // float range is inclusive, int range excludes max; in a constructor the engine logs an
+        // error and the caller gets 0
+        public static float Range(float min, float max) { return Refused() ? 0f : min + (max - min) * (float)rng.NextDouble(); }
+        public static int Range(int min, int max) { return Refused() ? 0 : max <= min ? min : rng.Next(min, max); }
+        private static bool Refused()
+        {
+            if (refused) Debug.LogError("UnityException: Range is not allowed to be called from a MonoBehaviour constructor (or instance field initializer), call it in Awake or Start instead.");
+            return refused;
+        }
         public static Vector3 insideUnitSphere
         {
             get

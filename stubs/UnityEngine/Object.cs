@@ -108,7 +108,9 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type type)
         {
+            Random.refused = true; // field initializers run in the constructor
             Component c = (Component)Activator.CreateInstance(type);
+            Random.refused = false;
             if (c is Transform)
             {
                 // a RectTransform takes the place of the plain Transform
