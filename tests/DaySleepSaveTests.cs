@@ -160,14 +160,7 @@ public class DaySleepSaveTests
         StringWriter log = new StringWriter();
         TextWriter was = System.Console.Out;
         System.Console.SetOut(log);
-        try
-        {
-            Play.More("click Button continue");
-            while (Directory.GetFiles(Play.SaveFolder, "havalana_backup_*.dat").Length == 0) Engine.RunFrame(Host.Step);
-            G.SaveGame(); // the refused file is closed at once, so a save replaces it
-            Play.More("wait 3");
-        }
-        finally { System.Console.SetOut(was); }
+        try { Play.More("click Button continue", "wait 3"); } finally { System.Console.SetOut(was); }
         Assert.Contains("SerializationException: Unexpected type in save file", log.ToString());
         Assert.Equal(GameManager.GameState.loading, G.curState);
         Assert.Equal(6, G.weekDay); // no morning

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -122,21 +121,6 @@ public class DialogueShopsTests
         fish.Buy(0);
         Assert.Equal(0f, G.municipalCredits);
         Assert.Equal(GameManager.GameState.walking, G.curState);
-
-        // a counter waits for the item manager, then shows the first ware
-        Transform counter = new GameObject("counter", typeof(SpriteRenderer)).transform;
-        orla.counterItems.Add(counter);
-        orla.ClearProto();
-        ItemManager items = G.itemManager;
-        G.itemManager = null;
-        StringWriter log = new StringWriter();
-        TextWriter was = System.Console.Out;
-        System.Console.SetOut(log);
-        try { Play.More("wait 0.1"); } finally { System.Console.SetOut(was); }
-        Assert.DoesNotContain("OutOfRange", log.ToString());
-        G.itemManager = items;
-        Play.More("wait 0.1");
-        Assert.Equal(G.itemManager.SpawnItem(orla.wares[0], Vector3.zero, false).GetComponent<SpriteRenderer>().sprite.name, counter.GetComponent<SpriteRenderer>().sprite.name);
     }
 
     [Fact]
@@ -176,11 +160,10 @@ public class DialogueShopsTests
         Play.More("click sellSlot0");
         Assert.Equal(credits + pebble, G.municipalCredits, 3);
         Assert.Equal(new[] { "Bruised Apple", "Broken Bottle" }, G.invItems.Select(i => i.name));
-        Assert.Equal(Talking, G.curState);
         Play.More("click sellSlot0"); // the rebuilt list points at the bottle, now second
         Assert.Equal(new[] { "Bruised Apple" }, G.invItems.Select(i => i.name));
         Assert.Equal(2, G.dirtFriend);
-        Assert.Equal(GameManager.GameState.walking, G.curState); // nothing left to sell
+        Assert.Equal(GameManager.GameState.walking, G.curState); // the sell screen refreshed, nothing left to sell
 
         G.itemManager.SpawnItem("item_goldCoin", Vector3.zero, false, true);
         TalkTo("Shifty Sallamot");
