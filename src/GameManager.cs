@@ -546,16 +546,12 @@ public class GameManager : UnitySingletonPersistent<GameManager>
         saveAux.windowShopTime = windowShopTime;
         saveAux.dirtFriend = dirtFriend;
         Debug.Log("aux 1");
-        int oh = 0;
         foreach(string str in currencyBurned) {
-            saveAux.currencyBurned.Add(currencyBurned[oh]);
-            oh++;
+            saveAux.currencyBurned.Add(str);
         }
         Debug.Log("aux 2");
-        oh = 0;
         foreach(string str in areasExplored) {
-            saveAux.areasExplored.Add(areasExplored[oh]);
-            oh++;
+            saveAux.areasExplored.Add(str);
         }
         saveAux.trashBurnedTotal = trashBurnedTotal;
         Debug.Log("aux 3");
@@ -631,18 +627,14 @@ public class GameManager : UnitySingletonPersistent<GameManager>
             } finally {
                 file.Close();
             }
-            int i = 0;
             // Chest names are spawned before inventory names, in the same order SaveGame wrote
             // them. Items are placed far off-map at (999, −999, 999) until they are shown.
             foreach( string itemName in save.chestItems) {
                 itemManager.SpawnItem( itemName, new Vector3(999f,-999f,999f), false, false, false, true);
-                i++;
             }
             goddessName = save.goddessName;
-            i = 0;
             foreach(string itemName in save.invItems) {
                 itemManager.SpawnItem( itemName, new Vector3(999f,-999f,999f), false, true, false);
-                i++;
             }
             luck = save.luck;
             municipalCredits = save.municipalCredits;
@@ -662,7 +654,6 @@ public class GameManager : UnitySingletonPersistent<GameManager>
             trashBurnedToday = save.trashBurnedToday;
             weekDay = save.weekDay;
             genderDeath = save.genderDeath;
-            file.Close();
             if (File.Exists(Application.persistentDataPath + "/sprense.dat")) { //loads supplementary save file
                 bf = new BinaryFormatter();
                 bf.Binder = new SaveDataBinder();
@@ -687,7 +678,6 @@ public class GameManager : UnitySingletonPersistent<GameManager>
                     // steamUser only on the first completed day.
                     origSteamUser = saveAux.steamUser;
                 }
-                file.Close();
             }
         }
         // Loading always advances to the next morning. The saved weekDay is incremented once more
@@ -798,8 +788,8 @@ public class GameManager : UnitySingletonPersistent<GameManager>
         }
 
         pathNodeScripts.Clear();
-        foreach(PathNodeScript pony in FindObjectsOfType<PathNodeScript>()) {
-            pathNodeScripts.Add(pony);
+        foreach(PathNodeScript pathNode in FindObjectsOfType<PathNodeScript>()) {
+            pathNodeScripts.Add(pathNode);
         }
 
         itemManager.Initialize();
@@ -953,19 +943,19 @@ public class GameManager : UnitySingletonPersistent<GameManager>
         CheckCursorInput();
         if ( initialized )
         {
-            float march;
-            allMusic.GetFloat("vol" , out march );
-            float mezzo;
-            allSFX.GetFloat("vol", out mezzo );
+            float curMusicVol;
+            allMusic.GetFloat("vol" , out curMusicVol );
+            float curSfxVol;
+            allSFX.GetFloat("vol", out curSfxVol );
             if ( !cMan.introCard && !changingScenes) {
                 // Volume eases toward the player's setting at a rate of 2.5 per second. During the
                 // intro card or a scene change it eases toward −80 for music and −10 for effects.
                 // The mixer must expose a parameter named vol.
-                allMusic.SetFloat("vol", Mathf.Lerp(march, musicVol, Time.deltaTime * 2.5f));
-                allSFX.SetFloat("vol", Mathf.Lerp(mezzo, sfxVol, Time.deltaTime * 2.5f));
+                allMusic.SetFloat("vol", Mathf.Lerp(curMusicVol, musicVol, Time.deltaTime * 2.5f));
+                allSFX.SetFloat("vol", Mathf.Lerp(curSfxVol, sfxVol, Time.deltaTime * 2.5f));
             } else {
-                allMusic.SetFloat("vol", Mathf.Lerp(march, -80f, Time.deltaTime * 5f));
-                allSFX.SetFloat("vol", Mathf.Lerp(mezzo, -10f, Time.deltaTime * 5f));
+                allMusic.SetFloat("vol", Mathf.Lerp(curMusicVol, -80f, Time.deltaTime * 5f));
+                allSFX.SetFloat("vol", Mathf.Lerp(curSfxVol, -10f, Time.deltaTime * 5f));
             }
             if (demo)
             {
@@ -1020,8 +1010,8 @@ public class GameManager : UnitySingletonPersistent<GameManager>
                     // The swirl amplitude grows as genderDeath falls. At 55 it is 7.5 degrees, and
                     // it is capped at 11. The sine gives a slow sway with a period of about 21
                     // seconds.
-                    float kiphem = Mathf.Clamp( 15f * (1f - (genderDeath / 110f)), 0f, 11f);
-                    genderVortex.angle = Mathf.Sin(Time.time * 0.3f) * kiphem;
+                    float swirlAmplitude = Mathf.Clamp( 15f * (1f - (genderDeath / 110f)), 0f, 11f);
+                    genderVortex.angle = Mathf.Sin(Time.time * 0.3f) * swirlAmplitude;
                     if (!firstPerson && QualitySettings.GetQualityLevel() != 0) {
                         genderContrast.threshold = Mathf.Lerp(genderContrast.threshold, 0.13f, Time.deltaTime);
                         genderContrast.intensity = Mathf.Clamp(Mathf.Lerp(genderContrast.intensity, 2.5f * (1f - (genderDeath / 30f)),Time.deltaTime), 0.1f, 1.9f);
@@ -1094,7 +1084,7 @@ public class GameManager : UnitySingletonPersistent<GameManager>
                 if (!playerScript.sprite.GetComponent<SpriteRenderer>().enabled) playerScript.sprite.GetComponent<SpriteRenderer>().enabled = true;
             }
             // Stage 3, after the note, moves to stage 4 on its own after 35 seconds.
-            if (intro && currentLevel == 1 & introStage == 3) {
+            if (intro && currentLevel == 1 && introStage == 3) {
                 introStageTimer += Time.deltaTime;
                 if (introStageTimer > 35f) introStage = 4;
             }
@@ -1440,11 +1430,11 @@ public class GameManager : UnitySingletonPersistent<GameManager>
                 // The draw's upper bound shifts by luck/1000. At luck 0 the draw succeeds 70% of
                 // the time; at luck −100 the range is 0–0.9 and it succeeds about 67% of the time.
                 if (UnityEngine.Random.Range(0f,1f + ( luck * 0.001f)) > 0.3f) {
-                    int somenum = UnityEngine.Random.Range(0,steamSc.achievements.Length);
+                    int achievementIndex = UnityEngine.Random.Range(0,steamSc.achievements.Length);
                     // A random achievement is granted only when it is not already held. On a
                     // repeat the companion achievement is also withheld.
-                    if ( steamSc != null && !steamSc.achievements[ somenum ].m_bAchieved ) {
-                        steamSc.UnlockAchievement( steamSc.achievements[ somenum ] );
+                    if ( steamSc != null && !steamSc.achievements[ achievementIndex ].m_bAchieved ) {
+                        steamSc.UnlockAchievement( steamSc.achievements[ achievementIndex ] );
                         steamSc.UnlockAchievement( steamSc.achievements[ 41 ] );
                     }
                 } else {
@@ -1733,16 +1723,16 @@ public class GameManager : UnitySingletonPersistent<GameManager>
 
     private void HandleInteractions()
     {
-        float bgLightRange = 0.97f;
-        float hld = 0f;
-        float uihld = 0f;
+        float targetAmbientIntensity = 0.97f;
+        float previewY = 0f;
+        float inventoryPanelY = 0f;
         float chestBlurY = -1500f;
         bool blurredBG = false;
         if (cMan.introCard || sick > 1) blurredBG = true;
         editDiary = false;
 
-        hld = itemPreview.rectTransform.localPosition.y;
-        uihld = inventoryHandheld.transform.parent.GetComponent<Image>().rectTransform.localPosition.y;
+        previewY = itemPreview.rectTransform.localPosition.y;
+        inventoryPanelY = inventoryHandheld.transform.parent.GetComponent<Image>().rectTransform.localPosition.y;
         if (chestBackground != null ) chestBlurY = chestBackground.rectTransform.localPosition.y;
         bool pressed = false;
         // While paused, the held item is dropped once on the first paused frame and the selection
@@ -1807,20 +1797,20 @@ public class GameManager : UnitySingletonPersistent<GameManager>
                 sellUI.localPosition = Vector3.Lerp(sellUI.localPosition, new Vector3(sellUI.localPosition.x, 999f, sellUI.localPosition.z), Time.deltaTime * 9.8f);
                 shopUI.localPosition = Vector3.Lerp(shopUI.localPosition, new Vector3(shopUI.localPosition.x, 999f, shopUI.localPosition.z), Time.deltaTime * 9.8f);
                 dialogueUI.localPosition = Vector3.Lerp(dialogueUI.localPosition, new Vector3(dialogueUI.localPosition.x, -999f, dialogueUI.localPosition.z), Time.deltaTime * 9.8f);
-                hld = Mathf.Lerp(hld, -1500f, Time.deltaTime * 5.00f);
-                uihld = Mathf.Lerp(uihld, 980f, Time.deltaTime * 5.00f);
+                previewY = Mathf.Lerp(previewY, -1500f, Time.deltaTime * 5.00f);
+                inventoryPanelY = Mathf.Lerp(inventoryPanelY, 980f, Time.deltaTime * 5.00f);
                 chestBlurY = Mathf.Lerp(chestBlurY, -1500f, Time.deltaTime * 5.00f);
                 // An interact press with nothing in reach plays a bark from the last NPC-tagged
                 // collider within 0.8 units.
                 if (ia.Interact.WasPressed && distToClosestItem > interactDistance) {
-                    Collider[] nC = Physics.OverlapSphere(player.position,0.8f,1 << LayerMask.NameToLayer("NPC"));
-                    PlayAudioRandomly npcal = null;
-                    foreach(Collider npcC in nC) {
+                    Collider[] nearbyColliders = Physics.OverlapSphere(player.position,0.8f,1 << LayerMask.NameToLayer("NPC"));
+                    PlayAudioRandomly npcAudio = null;
+                    foreach(Collider npcC in nearbyColliders) {
                         if (npcC.CompareTag("NPC")) {
-                            npcal = npcC.GetComponent<PlayAudioRandomly>();
+                            npcAudio = npcC.GetComponent<PlayAudioRandomly>();
                         }
                     }
-                    if (npcal != null) npcal.PlayRandomSound(true);
+                    if (npcAudio != null) npcAudio.PlayRandomSound(true);
                 }
                 //interact with closest item
                 if (ia.Interact.WasPressed && distToClosestItem < interactDistance && !editDiary && !cinematic && !cMan.introCard) {
@@ -1848,7 +1838,7 @@ public class GameManager : UnitySingletonPersistent<GameManager>
                         sellUI.localPosition = Vector3.Lerp(sellUI.localPosition, new Vector3(sellUI.localPosition.x, 999f, sellUI.localPosition.z), Time.deltaTime * 9.8f);
                         shopUI.localPosition = Vector3.Lerp(shopUI.localPosition, new Vector3(shopUI.localPosition.x, 999f, shopUI.localPosition.z), Time.deltaTime * 9.8f);
                         dialogueUI.localPosition = Vector3.Lerp(dialogueUI.localPosition, new Vector3(dialogueUI.localPosition.x, -999f, dialogueUI.localPosition.z), Time.deltaTime * 9.8f);
-                        uihld = Mathf.Lerp(uihld, -242f, Time.deltaTime * 10.00f);
+                        inventoryPanelY = Mathf.Lerp(inventoryPanelY, -242f, Time.deltaTime * 10.00f);
                         chestBlurY = Mathf.Lerp(chestBlurY, 171f, Time.deltaTime * 5.00f);
 
                         if (usingGamepad) {
@@ -1897,7 +1887,7 @@ public class GameManager : UnitySingletonPersistent<GameManager>
                             questProgress = 4;
                         }
                     } else {
-                        uihld = Mathf.Lerp(uihld, 980f, Time.deltaTime * 5.00f);
+                        inventoryPanelY = Mathf.Lerp(inventoryPanelY, 980f, Time.deltaTime * 5.00f);
                     }
                     if (closestItem.tag == "item") {
                         blurredBG = true;
@@ -1921,16 +1911,16 @@ public class GameManager : UnitySingletonPersistent<GameManager>
                         shopUI.localPosition = Vector3.Lerp(shopUI.localPosition, new Vector3(shopUI.localPosition.x, 999f, shopUI.localPosition.z), Time.deltaTime * 9.8f);
                         dialogueUI.localPosition = Vector3.Lerp(dialogueUI.localPosition, new Vector3(dialogueUI.localPosition.x, -999f, dialogueUI.localPosition.z), Time.deltaTime * 9.8f);
                         if (currentLevel == 1) {
-                            bgLightRange = 0.6f;
+                            targetAmbientIntensity = 0.6f;
                         } else if (currentLevel == 5) {
-                            bgLightRange = 0.3f;
+                            targetAmbientIntensity = 0.3f;
                         }
                         // The shown item is pulled toward the wall check point and moved to the
                         // HighRes layer for the close-up. DropItem and KeepItem put it back on the
                         // Item layer.
                         closestItem.position = Vector3.Lerp(closestItem.position, playerScript.wallCheck.position, Time.deltaTime * 13f);
                         closestItem.gameObject.layer = LayerMask.NameToLayer("HighRes");
-                        hld = Mathf.Lerp(hld, 27f, Time.deltaTime * 5.00f);
+                        previewY = Mathf.Lerp(previewY, 27f, Time.deltaTime * 5.00f);
 
                         // Pressing the inventory key while holding an item keeps it if there is
                         // room or it is already kept, and drops it otherwise. The inventory then
@@ -1995,8 +1985,7 @@ public class GameManager : UnitySingletonPersistent<GameManager>
                                         if (EventSystem.current.currentSelectedGameObject == dialButton1.gameObject || EventSystem.current.currentSelectedGameObject == dialButton2.gameObject || EventSystem.current.currentSelectedGameObject == dialButton3.gameObject) {
                                             // Pushing up from the dialogue buttons jumps to the
                                             // first sellable slot.
-                                            GameObject obj = buyItemUI.sellInvItems[0].gameObject;
-                                            EventSystem.current.SetSelectedGameObject( obj );
+                                            EventSystem.current.SetSelectedGameObject( buyItemUI.sellInvItems[0].gameObject );
                                         }
                                     }
                                 }
@@ -2022,16 +2011,16 @@ public class GameManager : UnitySingletonPersistent<GameManager>
                 }
                 else {
                     if (!paused) {
-                        uihld = Mathf.Lerp(uihld, 980f, Time.deltaTime * 5.00f);
+                        inventoryPanelY = Mathf.Lerp(inventoryPanelY, 980f, Time.deltaTime * 5.00f);
                         curState = GameState.walking;
                     } else {
-                        uihld = Mathf.Lerp(uihld, 980f, Time.deltaTime * 5.00f);
+                        inventoryPanelY = Mathf.Lerp(inventoryPanelY, 980f, Time.deltaTime * 5.00f);
 
                         sellUI.localPosition = Vector3.Lerp(sellUI.localPosition, new Vector3(sellUI.localPosition.x, 999f, sellUI.localPosition.z), Time.deltaTime * 9.8f);
                         shopUI.localPosition = Vector3.Lerp(shopUI.localPosition, new Vector3(shopUI.localPosition.x, 999f, shopUI.localPosition.z), Time.deltaTime * 9.8f);
                         dialogueUI.localPosition = Vector3.Lerp(dialogueUI.localPosition, new Vector3(dialogueUI.localPosition.x, -999f, dialogueUI.localPosition.z), Time.deltaTime * 9.8f);
-                        hld = Mathf.Lerp(hld, -1500f, Time.deltaTime * 5.00f);
-                        uihld = Mathf.Lerp(uihld, 980f, Time.deltaTime * 5.00f);
+                        previewY = Mathf.Lerp(previewY, -1500f, Time.deltaTime * 5.00f);
+                        inventoryPanelY = Mathf.Lerp(inventoryPanelY, 980f, Time.deltaTime * 5.00f);
                         chestBlurY = Mathf.Lerp(chestBlurY, -1500f, Time.deltaTime * 5.00f);
                     }
                 }
@@ -2042,8 +2031,8 @@ public class GameManager : UnitySingletonPersistent<GameManager>
                 sellUI.localPosition = Vector3.Lerp(sellUI.localPosition, new Vector3(sellUI.localPosition.x, 999f, sellUI.localPosition.z), Time.deltaTime * 9.8f);
                 shopUI.localPosition = Vector3.Lerp(shopUI.localPosition, new Vector3(shopUI.localPosition.x, 999f, shopUI.localPosition.z), Time.deltaTime * 9.8f);
                 dialogueUI.localPosition = Vector3.Lerp(dialogueUI.localPosition, new Vector3(dialogueUI.localPosition.x, -999f, dialogueUI.localPosition.z), Time.deltaTime * 9.8f);
-                uihld = Mathf.Lerp(uihld, -380f, Time.deltaTime * 10.00f);
-                hld = Mathf.Lerp(hld, -1500f, Time.deltaTime * 5.00f);
+                inventoryPanelY = Mathf.Lerp(inventoryPanelY, -380f, Time.deltaTime * 10.00f);
+                previewY = Mathf.Lerp(previewY, -1500f, Time.deltaTime * 5.00f);
 
                 if (EventSystem.current.currentSelectedGameObject != null) inventoryCursor.position = Vector3.Lerp(inventoryCursor.transform.position, EventSystem.current.currentSelectedGameObject.transform.position, Time.deltaTime * 6.5f);
                 if (prevState != GameState.inventoryScreen) {
@@ -2080,20 +2069,20 @@ public class GameManager : UnitySingletonPersistent<GameManager>
         if (pressed) EventSystem.current.SetSelectedGameObject(GameObject.Find("resumeButton"));
         // Scene 5 keeps its own ambient intensity. Elsewhere it eases toward 0.97, or toward 0.6
         // or 0.3 while an item is shown in scenes 1 and 5.
-        if (currentLevel != 5) RenderSettings.ambientIntensity = Mathf.Lerp(RenderSettings.ambientIntensity, bgLightRange, Time.deltaTime * 6.4f);
+        if (currentLevel != 5) RenderSettings.ambientIntensity = Mathf.Lerp(RenderSettings.ambientIntensity, targetAmbientIntensity, Time.deltaTime * 6.4f);
 
         // Inventory items follow the player underground every frame. The item currently shown is
         // skipped so the preview can move it.
-        foreach(Transform itemTest in invItems) {
-            if (itemTest != closestItem && itemTest != null) {
-                itemTest.position = player.position - new Vector3(0f,15f,0f);
+        foreach(Transform invItem in invItems) {
+            if (invItem != closestItem && invItem != null) {
+                invItem.position = player.position - new Vector3(0f,15f,0f);
             }
         }
-        itemPreview.rectTransform.localPosition = new Vector3(itemPreview.rectTransform.localPosition.x,hld,0f);
-        // The handheld image slides horizontally as the mirror of the preview's height. At hld 27
+        itemPreview.rectTransform.localPosition = new Vector3(itemPreview.rectTransform.localPosition.x,previewY,0f);
+        // The handheld image slides horizontally as the mirror of the preview's height. At previewY 27
         // it sits at 300, and at −1500 it sits at 1827.
-        itemHandHeld.rectTransform.localPosition = new Vector3(327f - hld,itemHandHeld.rectTransform.localPosition.y,0f);
-        inventoryHandheld.transform.parent.GetComponent<Image>().rectTransform.localPosition = new Vector3(inventoryHandheld.transform.parent.GetComponent<Image>().rectTransform.localPosition.x,uihld,0f);
+        itemHandHeld.rectTransform.localPosition = new Vector3(327f - previewY,itemHandHeld.rectTransform.localPosition.y,0f);
+        inventoryHandheld.transform.parent.GetComponent<Image>().rectTransform.localPosition = new Vector3(inventoryHandheld.transform.parent.GetComponent<Image>().rectTransform.localPosition.x,inventoryPanelY,0f);
         if (chestBackground != null) chestBackground.rectTransform.localPosition = new Vector3(chestBackground.rectTransform.localPosition.x,chestBlurY,0f);
 
         if (blurredBG && cameraBlur != null) {
@@ -2125,7 +2114,7 @@ public class GameManager : UnitySingletonPersistent<GameManager>
     {
         // With nothing in range, the cursor sinks to y −10 under the player, out of view.
         // distToClosestItem stays at 1000, so Interact does nothing.
-        Vector3 itemCucPos = new Vector3(player.position.x,-10f,player.position.z);
+        Vector3 itemCursorPos = new Vector3(player.position.x,-10f,player.position.z);
         distToClosestItem = 1000f;
         switch(curState) {
             case GameState.walking:
@@ -2142,10 +2131,10 @@ public class GameManager : UnitySingletonPersistent<GameManager>
                         }
                     }
                     distToClosestItem = closestDistance;
-                    itemCucPos = closestItem.position;
+                    itemCursorPos = closestItem.position;
                     if (closestDistance > interactDistance) {
                         if (itemManager.itemArrow != null && closestItem.tag != "dialogue") itemManager.itemArrow.enabled = true;
-                        itemCucPos.y -= 0.3f;
+                        itemCursorPos.y -= 0.3f;
                         itemManager.keyPrompt.enabled = false;
                         itemCursor.GetComponent<Renderer> ().material.SetColor("_Color", Color.Lerp(itemCursor.GetComponent<Renderer>().material.color, itemManager.cursorColorRed, Time.deltaTime * 4f));
                     } else if (closestItem.tag == "dialogue") {
@@ -2162,7 +2151,7 @@ public class GameManager : UnitySingletonPersistent<GameManager>
                 }
                 break;
         }
-        if (itemCursor != null) itemCursor.position = Vector3.Lerp(itemCursor.position, itemCucPos, Time.deltaTime * 17f);
+        if (itemCursor != null) itemCursor.position = Vector3.Lerp(itemCursor.position, itemCursorPos, Time.deltaTime * 17f);
     }
 
     public string Paycheck()
@@ -2195,13 +2184,13 @@ public class GameManager : UnitySingletonPersistent<GameManager>
     /// </summary>
     public string Paycheck2()
     {
-        int tbn = trashBurnedNum;
+        int burnedCount = trashBurnedNum;
         if (!hasBeenPaidToday) {
             trashBurnedNum = 0;
             trashBurnedToday = 0f;
         }
         hasBeenPaidToday = true;
-        return tbn.ToString();
+        return burnedCount.ToString();
     }
 
     IEnumerator Dreaming()
