@@ -81,24 +81,24 @@ public class CameraManager : MonoBehaviour
     }
     
     void Update () {
-        float xGoal = 0;
+        float xRate = 0;
         if (GameManager.Instance.ia.MoveHorizontal.Value > 0.5f && GameManager.Instance.curState == GameManager.GameState.walking)
         {
             // The side offset moves against the stick. It crosses back over zero at rate 1.2, then
             // settles at 0.3, and holds its value while the stick is centred.
             if(relPosX > 0)
-                xGoal = 1.2f;
+                xRate = 1.2f;
             else
-                xGoal = 0.3f;
-            relPosX = Mathf.Lerp(relPosX, -0.8f, Time.deltaTime * xGoal);
+                xRate = 0.3f;
+            relPosX = Mathf.Lerp(relPosX, -0.8f, Time.deltaTime * xRate);
         }
         else if (GameManager.Instance.ia.MoveHorizontal.Value < -0.5f && GameManager.Instance.curState == GameManager.GameState.walking)
         {
             if (relPosX < 0)
-                xGoal = 1.2f;
+                xRate = 1.2f;
             else
-                xGoal = 0.3f;
-            relPosX = Mathf.Lerp(relPosX, 0.8f, Time.deltaTime * xGoal);
+                xRate = 0.3f;
+            relPosX = Mathf.Lerp(relPosX, 0.8f, Time.deltaTime * xRate);
         }
         relativePos.x = relPosX;
 
@@ -226,14 +226,13 @@ public class CameraManager : MonoBehaviour
     /// </summary>
     private void PositionPauseCam()
     {
-        int realPauseCam = pauseCam;
-        if(pauseCamPos.Length > realPauseCam)
+        if(pauseCamPos.Length > pauseCam)
         {
 
             for (int i = 0; i < 4; i++)
             {
-                cameras[i].position = pauseCamPos[realPauseCam].position;
-                cameras[i].rotation = pauseCamPos[realPauseCam].rotation;
+                cameras[i].position = pauseCamPos[pauseCam].position;
+                cameras[i].rotation = pauseCamPos[pauseCam].rotation;
             }
         }
     }
@@ -516,7 +515,7 @@ public class CameraManager : MonoBehaviour
                     // in slow motion.
                     thisCam.fieldOfView -= 1.8f * (Time.deltaTime / Time.timeScale);
                     thisCam2.fieldOfView -= 1.8f * (Time.deltaTime / Time.timeScale);
-                    skyCam.GetComponent<Camera>().fieldOfView -= 0.2f * (Time.deltaTime / Time.timeScale);;
+                    skyCam.GetComponent<Camera>().fieldOfView -= 0.2f * (Time.deltaTime / Time.timeScale);
                 }
                 if (Input.GetKey(KeyCode.Alpha5))
                 {

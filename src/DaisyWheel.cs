@@ -8,7 +8,7 @@ public class DaisyWheel : MonoBehaviour
     public Color col1;
     public Color col2;
 
-    private List<Image> p = new List<Image>();
+    private List<Image> petalImages = new List<Image>();
     private int n = 0;
     /// <summary>
     /// Thirty-two symbols, four per petal, so up to eight petals.
@@ -28,7 +28,7 @@ public class DaisyWheel : MonoBehaviour
 
         foreach (var p in petals)
         {
-            this.p.Add(p.GetComponent<Image>());
+            petalImages.Add(p.GetComponent<Image>());
             p.GetComponent<Image>().color = col1;
 
             // Each petal needs at least four Text children. Petal i shows letters i*4 to i*4+3,
@@ -74,11 +74,11 @@ public class DaisyWheel : MonoBehaviour
             {
                 string c = string.Empty;
 
-                if (selectedPetal == null || selectedPetal != p[n])
+                if (selectedPetal == null || selectedPetal != petalImages[n])
                 {
                     if (selectedPetal != null)
                         selectedPetal.color = col1;
-                    selectedPetal = p[n];
+                    selectedPetal = petalImages[n];
                     selectedPetal.color = col2;
                 }
 

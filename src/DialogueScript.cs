@@ -40,11 +40,10 @@ public class DialogueScript : MonoBehaviour
 	public Character charScript;//if this object is on a character, this determines that character's script. 
 	public bool wasTalking;
 	public NPCdialogue npcd;
-	private PlayAudioRandomly a;
+	private PlayAudioRandomly talkAudio;
 
 	private GameManager gMan;//gamemanager singleton
 
-	private static Dictionary<string, int> ea;
 
 	//gets the game manager and initializes.
 	void Start()
@@ -63,7 +62,7 @@ public class DialogueScript : MonoBehaviour
 		parent = this.transform.parent;
 		// The audio source is read from the direct parent before parent may be moved up a level
 		// below.
-		a = parent.GetComponent<PlayAudioRandomly>();
+		talkAudio = parent.GetComponent<PlayAudioRandomly>();
 		// Climbs only one level, so the "dialogue" tag must be on the parent or the grandparent.
 		if(parent.tag != "dialogue")
 		{
@@ -336,9 +335,9 @@ public class DialogueScript : MonoBehaviour
 			if(!wasTalking)
 			{
 				wasTalking = true;
-				if(a != null)
+				if(talkAudio != null)
 				{
-					a.PlayRandomSound(false);//talking sound
+					talkAudio.PlayRandomSound(false);//talking sound
 				}
 				ChangeCost();
 				UpdateDisplayButtons();
@@ -490,12 +489,12 @@ public class DialogueScript : MonoBehaviour
 			if(gMan.favorOfTheGoddesses > 10f)
 			{
 				gMan.favorOfTheGoddesses *= 0.4f;
-				gMan.luck += (float)UnityEngine.Random.Range(-1.5f, 19f);
+				gMan.luck += UnityEngine.Random.Range(-1.5f, 19f);
 			}
 			else
 			{
 				gMan.favorOfTheGoddesses *= 0.5f;
-				gMan.luck += (float)UnityEngine.Random.Range(-28.5f, 0.5f);
+				gMan.luck += UnityEngine.Random.Range(-28.5f, 0.5f);
 			}
 		}
 		if(npcd != null){

@@ -43,20 +43,20 @@ public class DreamVision : MonoBehaviour
     {
         // Matching is by sprite name only. Items without a sprite are ignored. Both lists are
         // scanned fully.
-        bool yes = false;
+        bool found = false;
 
         foreach (var item in UnitySingletonPersistent<GameManager>.Instance.invItems)
         {
             if (item.GetComponent<ItemInfo>().sp != null && item.GetComponent<ItemInfo>().sp.name == name)
-                yes = true;
+                found = true;
         }
 
         foreach (var item in UnitySingletonPersistent<GameManager>.Instance.chestItems)
         {
             if (item.GetComponent<ItemInfo>().sp != null && item.GetComponent<ItemInfo>().sp.name == name)
-                yes = true;
+                found = true;
         }
 
-        return yes;
+        return found;
     }
 }

@@ -16,8 +16,8 @@ public class ForceField : MonoBehaviour {
         // The field can close only late in the day, not on weekDay 8, without a storm, and early
         // in the quest.
         if (GameManager.Instance.timeNum > 1.35f && GameManager.Instance.weekDay != 8 && !GameManager.Instance.stormy && GameManager.Instance.questProgress <2 && GameManager.Instance.questConvs[0] < 2) {
-            int gateNumber = GameManager.Instance.gateZone;
-            if (gateNumber < 10)
+            int playerZone = GameManager.Instance.gateZone;
+            if (playerZone < 10)
             {
                 // Gate 3 closes for zones below 3; every other gate closes for zones above its own
                 // number.
@@ -26,13 +26,13 @@ public class ForceField : MonoBehaviour {
                     case 3:
                         // Below zone 10, this branch only ever sets closed; the field reopens only
                         // when the outer condition fails.
-                        if (gateNumber < 3)
+                        if (playerZone < 3)
                         {
                             closed = true;
                         }
                         break;
                     default:
-                        if (gateNumber > gateNum)
+                        if (playerZone > gateNum)
                         {
                             closed = true;
                         }

@@ -38,7 +38,7 @@ public class LottoShrine : ScriptableDialogue
         {
             if (itemLoaded && !prizeChosen)
             {
-                timer = 0;;
+                timer = 0;
                 // There is a 78% chance of a random item. Otherwise the prize is always
                 // item_fetishOfBeb.
                 if (UnityEngine.Random.Range(0f,1f) > 0.22f)

@@ -65,7 +65,7 @@ public class MouseLook : MonoBehaviour {
         {
             smoothSpeed = 5;
         }
-        if ((!GameManager.Instance.firstPerson && !GameManager.Instance.cinematic))
+        if (!GameManager.Instance.firstPerson && !GameManager.Instance.cinematic)
         {
             // Outside first person and cinematics, the base rotation keeps following the
             // transform, so look resumes relative to wherever the view was left.

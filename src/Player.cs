@@ -151,12 +151,12 @@ public class Player : MonoBehaviour {
 		// with no hit the player sinks at 1.1 units a second.
 		if (Physics.Linecast (transform.position + new Vector3 (0, 1, 0), transform.position - new Vector3 (0, 3, 0), out hit, 1 << LayerMask.NameToLayer ("Walkway"))) {
 		
-			transform.position = hit.point + new Vector3(0,0,0);
+			transform.position = hit.point;
 				
 		} else {
 			if (Physics.Linecast (transform.position + new Vector3 (0, 1, 0), transform.position - new Vector3 (0, 3, 0), out hit, 1 << LayerMask.NameToLayer ("Ground"))) {
 
-				transform.position = hit.point + new Vector3(0,0,0);
+				transform.position = hit.point;
 
 			}else{
 				if (Physics.Linecast (transform.position + new Vector3 (0, 1, 0), transform.position - new Vector3 (0, 3, 0), out hit, 1 << LayerMask.NameToLayer ("SingleCamBlock"))) {
@@ -349,7 +349,7 @@ public class Player : MonoBehaviour {
 			this.GetComponent<MouseLook> ().xRotOffset += 90;
 			// Velocity is turned by the same 90 degrees so momentum carries on across the seam
 			// instead of pointing off the edge.
-			rb.velocity = Quaternion.AngleAxis (90f, Vector3.up) * GetComponent<Rigidbody>().velocity;
+			rb.velocity = Quaternion.AngleAxis (90f, Vector3.up) * rb.velocity;
 
 			// Camera, mouse-look offset and world rotation must all turn by the same angle as the
 			// player or the view jumps at the seam.
@@ -369,7 +369,7 @@ public class Player : MonoBehaviour {
 			}
 			cMan.tarRot.y += 90;
 			this.GetComponent<MouseLook> ().xRotOffset += 90;
-			rb.velocity = Quaternion.AngleAxis (90f, Vector3.up) * GetComponent<Rigidbody>().velocity;
+			rb.velocity = Quaternion.AngleAxis (90f, Vector3.up) * rb.velocity;
 
 			GameManager.Instance.RotateWorld (90);
 		}
@@ -389,7 +389,7 @@ public class Player : MonoBehaviour {
 			}
 			cMan.tarRot.y -= 90;
 			this.GetComponent<MouseLook> ().xRotOffset -= 90;
-			rb.velocity = Quaternion.AngleAxis (-90f, Vector3.up) * GetComponent<Rigidbody>().velocity;
+			rb.velocity = Quaternion.AngleAxis (-90f, Vector3.up) * rb.velocity;
 
 			GameManager.Instance.RotateWorld (-90);
 		}
@@ -407,7 +407,7 @@ public class Player : MonoBehaviour {
 			}
 			cMan.tarRot.y -= 90;
 			this.GetComponent<MouseLook> ().xRotOffset -= 90;
-			rb.velocity = Quaternion.AngleAxis (-90f, Vector3.up) * GetComponent<Rigidbody>().velocity;
+			rb.velocity = Quaternion.AngleAxis (-90f, Vector3.up) * rb.velocity;
 
 			GameManager.Instance.RotateWorld (-90);
 		}
@@ -453,7 +453,7 @@ public class Player : MonoBehaviour {
 
 		// sign is 1 from -0.01 up, so a resting stick still counts as forward; the offset is at
 		// most 90 degrees with no vertical input and 45 at full vertical.
-		cMan.playerRotOff = Mathf.Lerp (cMan.playerRotOff, (90 - Mathf.Abs(45 * GameManager.Instance.ia.MoveVertical.Value)) * (sign * GameManager.Instance.ia.MoveHorizontal.Value), (speedForward/1f) * Time.deltaTime * turnSpeed);
+		cMan.playerRotOff = Mathf.Lerp (cMan.playerRotOff, (90 - Mathf.Abs(45 * GameManager.Instance.ia.MoveVertical.Value)) * (sign * GameManager.Instance.ia.MoveHorizontal.Value), speedForward * Time.deltaTime * turnSpeed);
 
 		Vector3 fpVec = new Vector3(GameManager.Instance.ia.MoveHorizontal.Value * (speedForward/1.3f), 0f, GameManager.Instance.ia.MoveVertical.Value *(speedForward));
 

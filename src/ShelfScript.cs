@@ -37,11 +37,7 @@ public class ShelfScript : MonoBehaviour {
 	}
 	
 	bool IsFetish(string n) {
-		bool rtrn = false;
-		if(n == "itemSheet_102" || n == "itemSheet_103" || n == "itemSheet_104" || n == "itemSheet_105" || n == "itemSheet_106" || n == "itemSheet_107" || n == "itemSheet_108" || n == "itemSheet_109" || n == "itemSheet_110") {
-			rtrn = true;
-		}
-		return rtrn;
+		return n == "itemSheet_102" || n == "itemSheet_103" || n == "itemSheet_104" || n == "itemSheet_105" || n == "itemSheet_106" || n == "itemSheet_107" || n == "itemSheet_108" || n == "itemSheet_109" || n == "itemSheet_110";
 	}
 
 	void Update () {
