@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Rules of the first commit that run without a scene.
+// Rules of the game that run without a scene.
 public class RuleTests
 {
     [Fact]

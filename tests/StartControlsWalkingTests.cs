@@ -3,7 +3,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Jobs: start (new game, continue, back to the menu), controls, walking.
+// Start (new game, continue, back to the menu), controls, walking.
 public class StartControlsWalkingTests
 {
     static GameManager G { get { return GameManager.Instance; } }
