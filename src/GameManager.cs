@@ -2079,8 +2079,8 @@ public class GameManager : UnitySingletonPersistent<GameManager>
             }
         }
         itemPreview.rectTransform.localPosition = new Vector3(itemPreview.rectTransform.localPosition.x,previewY,0f);
-        // The handheld image slides horizontally as the mirror of the preview's height. At previewY 27
-        // it sits at 300, and at −1500 it sits at 1827.
+        // The handheld image slides horizontally as the mirror of the preview's height. At
+        // previewY 27 it sits at 300, and at −1500 it sits at 1827.
         itemHandHeld.rectTransform.localPosition = new Vector3(327f - previewY,itemHandHeld.rectTransform.localPosition.y,0f);
         inventoryHandheld.transform.parent.GetComponent<Image>().rectTransform.localPosition = new Vector3(inventoryHandheld.transform.parent.GetComponent<Image>().rectTransform.localPosition.x,inventoryPanelY,0f);
         if (chestBackground != null) chestBackground.rectTransform.localPosition = new Vector3(chestBackground.rectTransform.localPosition.x,chestBlurY,0f);
